@@ -1,0 +1,7 @@
+namespace SybeDex.BL.Contracts
+{
+    public interface IBusinessEntity
+    {
+        int InternalId { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Web;
+using SQLite.Net.Attributes;
+using SybeDex.BL.Contracts;
+using SybeDex.BL;
+
+namespace SybeDex.BL
+{
+    public class DWSProfCompetitie
+    {
+        public string CompNummer { get; set; }
+        public string Klasse { get; set; }
+    }
+}

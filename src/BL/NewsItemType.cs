@@ -1,0 +1,13 @@
+namespace SybeDex.BL
+{
+    public enum NewsItemType
+    {
+        Twitter,
+        Match,
+        Rss,
+        MediaPhoto,
+        MediaVideo,
+        Facebook,
+        Unknown
+    }
+}

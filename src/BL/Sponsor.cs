@@ -1,0 +1,13 @@
+using SQLite.Net.Attributes;
+using SybeDex.BL.Contracts;
+
+namespace SybeDex.BL
+{
+    public class Sponsor : BusinessEntityBase
+    {
+        public string Naam { get; set; }
+        public string Url { get; set; }
+        public string Banner { get; set; }
+        public byte[] Image { get; set; }
+    }
+}

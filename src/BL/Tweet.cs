@@ -1,0 +1,122 @@
+using System;
+using System.Net;
+using System.Text.RegularExpressions;
+using SybeDex.BL.Contracts;
+
+namespace SybeDex.BL
+{
+    public class Tweet : BusinessEntityBase
+    {
+        private static readonly Regex _parseUrls = new Regex(
+            @"\b(([\w-]+://?|www[.])[^\s()<>]+(?:\([\w\d]+\)|([^\p{P}\s]|/)))", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+        private static readonly Regex _parseMentions = new Regex(
+  @"(^|\W)@([A-Za-z0-9_]+)", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+
+        public string Author { get; set; }
+        public string Screenname { get; set; }
+        public string Title { get; set; }
+        public string Content { get; set; }
+        public string Url { get; set; }
+        public string ImageUrl { get; set; }
+        public DateTime Published { get; set; }
+
+        /// <summary>
+        /// Computed from stored fields and not persisted as a column.
+        /// </summary>
+        [SQLite.Net.Attributes.Ignore]
+        public string AuthorUrl
+        { get { return "http://twitter.com/" + Screenname; } }
+
+        [SQLite.Net.Attributes.Ignore]
+        public string FormattedAuthor
+        { get { return "@" + Screenname; } }
+
+        [SQLite.Net.Attributes.Ignore]
+        public string RealName
+        { get { return Author; } }
+
+        [SQLite.Net.Attributes.Ignore]
+        public string FormattedTime
+        {
+            get
+            {
+                TimeSpan t = DateTime.Now - Published;
+                // Labels are Dutch and whole numbers rounded by the format. For example, 90
+                // minutes falls in the "1u" band, and 150 minutes gives "3u" (2.5 hours rounds
+                // up). A Published in the future gives a negative span and "nu".
+                if (t.TotalMinutes < 1)
+                    return "nu";
+                else if (t.TotalMinutes < 2)
+                    return "1m";
+                else if (t.TotalMinutes < 60)
+                    return string.Format("{0:0}m", t.TotalMinutes);
+                else if (t.TotalMinutes < 120)
+                    return "1u";
+                else if (t.TotalHours < 24)
+                    return string.Format("{0:0}u", t.TotalHours);
+                else if (t.TotalHours < 48)
+                    return "1d";
+                else
+                    return string.Format("{0:0}d", t.TotalDays);
+            }
+        }
+
+        [SQLite.Net.Attributes.Ignore]
+        public string Html
+        {
+            get
+            {
+                // If the template is missing or empty it is returned unchanged and no placeholder
+                // is filled.
+                string html = Utils.GetEmbeddedResource("Html", "Template_Twitter.html");
+                if (!string.IsNullOrEmpty(html))
+                {
+                    string format = "<a href='" + WebUtility.HtmlEncode(AuthorUrl) + "' border=0>{0}</a>";
+                    html = html.Replace("[#USERNAME#]", string.Format(format, WebUtility.HtmlEncode(Author)));
+                    html = html.Replace("[#TWITTERID#]", string.Format(format, WebUtility.HtmlEncode(FormattedAuthor)));
+                    html = html.Replace("[#CONTENT#]", TextAsHtml());
+                    // The image sits inside the author link, so tapping it opens the profile. An
+                    // empty ImageUrl still emits an img tag.
+                    html = html.Replace("[#IMAGE#]", string.Format(format, "<img src='" + WebUtility.HtmlEncode(ImageUrl) + "' width='100%' />"));
+                    html = Utils.HtmlReplaceOS(html);
+                    html = Utils.CleanTags(html);
+                }
+                return html;
+            }
+        }
+
+        /// <summary>
+        /// Encodes first, then links URLs, then mentions. Links are made by replacing text, so a
+        /// URL or mention that appears twice gets wrapped again, and a mention inside a link it
+        /// just added can be matched as well.
+        /// </summary>
+        public string TextAsHtml()
+        {
+            string text = Content;
+
+            if (!string.IsNullOrEmpty(text))
+            {
+                // Encoding before matching keeps raw markup in the post inert. It also turns &
+                // into &amp; before the URL pattern runs.
+                text = WebUtility.HtmlEncode(text);
+                var urlMatches = _parseUrls.Matches(text);
+                foreach (Match match in urlMatches)
+                    text = text.Replace(match.Value, string.Format("<a href=\"{0}\" target=\"_blank\">{0}</a>", match.Value));
+
+                var mentionMatches = _parseMentions.Matches(text);
+                foreach (Match match in mentionMatches)
+                {
+                    // valid mention
+                    if (match.Groups.Count == 3)
+                    {
+                        var username = match.Groups[2].Value;
+                        var usernameFormatted = "@" + username;
+
+                        text = text.Replace(usernameFormatted, string.Format("<a href=\"http://twitter.com/{0}\" target=\"_blank\">{1}</a>", username, usernameFormatted));
+                    }
+                }                
+            }
+            return text;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SybeDex
+{
+    public enum ClubViewType
+    {
+        Overzicht,
+        Afgelastingen,
+        Programma,
+        Uitslagen
+    }
+}

@@ -1,0 +1,7 @@
+namespace SybeDex.Common
+{
+public enum DialogType
+{
+    LOCATION
+}
+}

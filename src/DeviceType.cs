@@ -1,0 +1,8 @@
+namespace SybeDex
+{
+    public enum DeviceType
+    {
+        iOS,
+        Android
+    }
+}

@@ -1,0 +1,8 @@
+namespace SybeDex
+{
+    public enum MatchState
+    {
+        Result,
+        Program
+    }
+}
