@@ -1,6 +1,6 @@
 using SybeDex.BL.Contracts;
 using RestSharp.Deserializers;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace SybeDex.BL
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SybeDex.BL.Contracts;
 using RestSharp.Deserializers;
-using SQLite.Net.Attributes;
+using SQLite;
 using SybeDex.DAL;
 using SybeDex.SAL;
 

@@ -1,5 +1,5 @@
 using SybeDex.BL.Contracts;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace SybeDex.BL
 {

@@ -1,5 +1,5 @@
 using System.Web;
-using SQLite.Net.Attributes;
+using SQLite;
 using SybeDex.BL.Contracts;
 using SybeDex.BL;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SQLite.Net.Attributes;
+using SQLite;
 using SybeDex.BL.Contracts;
 using SybeDex.DAL;
 

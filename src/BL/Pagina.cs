@@ -1,6 +1,6 @@
 using System;
 using System.Web;
-using SQLite.Net.Attributes;
+using SQLite;
 using SybeDex.BL.Contracts;
 using SybeDex.DAL;
 using RestSharp.Deserializers;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Web;
-using SQLite.Net.Attributes;
+using SQLite;
 using SybeDex.BL.Contracts;
 using SybeDex.DAL;
 

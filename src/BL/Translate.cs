@@ -1,4 +1,4 @@
-using SQLite.Net.Attributes;
+using SQLite;
 using SybeDex.BL.Contracts;
 using RestSharp.Deserializers;
 

@@ -23,19 +23,19 @@ namespace SybeDex.BL
         /// <summary>
         /// Computed from stored fields and not persisted as a column.
         /// </summary>
-        [SQLite.Net.Attributes.Ignore]
+        [SQLite.Ignore]
         public string AuthorUrl
         { get { return "http://twitter.com/" + Screenname; } }
 
-        [SQLite.Net.Attributes.Ignore]
+        [SQLite.Ignore]
         public string FormattedAuthor
         { get { return "@" + Screenname; } }
 
-        [SQLite.Net.Attributes.Ignore]
+        [SQLite.Ignore]
         public string RealName
         { get { return Author; } }
 
-        [SQLite.Net.Attributes.Ignore]
+        [SQLite.Ignore]
         public string FormattedTime
         {
             get
@@ -61,7 +61,7 @@ namespace SybeDex.BL
             }
         }
 
-        [SQLite.Net.Attributes.Ignore]
+        [SQLite.Ignore]
         public string Html
         {
             get
@@ -100,11 +100,11 @@ namespace SybeDex.BL
                 // into &amp; before the URL pattern runs.
                 text = WebUtility.HtmlEncode(text);
                 var urlMatches = _parseUrls.Matches(text);
-                foreach (Match match in urlMatches)
+                foreach (System.Text.RegularExpressions.Match match in urlMatches)
                     text = text.Replace(match.Value, string.Format("<a href=\"{0}\" target=\"_blank\">{0}</a>", match.Value));
 
                 var mentionMatches = _parseMentions.Matches(text);
-                foreach (Match match in mentionMatches)
+                foreach (System.Text.RegularExpressions.Match match in mentionMatches)
                 {
                     // valid mention
                     if (match.Groups.Count == 3)

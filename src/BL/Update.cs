@@ -7,7 +7,7 @@ namespace SybeDex.BL
     /// </summary>
     public class Update : BL.Contracts.BusinessEntityBase
     {
-        [SQLite.Net.Attributes.Indexed]
+        [SQLite.Indexed]
         public string Table { get; set; }
         public DateTime EditDate { get; set; }
     }
@@ -17,7 +17,7 @@ namespace SybeDex.BL
     /// </summary>
     public class UpdateDevice : BL.Contracts.BusinessEntityBase
     {
-        [SQLite.Net.Attributes.Indexed]
+        [SQLite.Indexed]
         public string Table { get; set; }
         public DateTime EditDate { get; set; }
     }

@@ -9,7 +9,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using SybeDex.DAL.Data;
-using SybeDex.Common.Types;
 using SybeDex.Common.Net;
 
 namespace SybeDex.DAL
@@ -502,8 +501,8 @@ namespace SybeDex.DAL
         {
             return AppData.PerformWork(delegate
             {
-                // Active matches are sorted newest first; other states are sorted oldest first.
-                if (state == MatchState.Active)
+                // Results are sorted newest first; the programme is sorted oldest first.
+                if (state == MatchState.Result)
                     return (ApiGetMatchesRecent(refresh).Where(item => item.State == state).OrderByDescending(item => item.Date)).ToList();
                 else
                     return (ApiGetMatchesRecent(refresh).Where(item => item.State == state).OrderBy(item => item.Date)).ToList();
@@ -514,7 +513,7 @@ namespace SybeDex.DAL
         {
             return AppData.PerformWork(delegate
             {
-                if (state == MatchState.Active)
+                if (state == MatchState.Result)
                     return (ApiGetMatchesRecent(refresh).Where(item => item.State == state && item.IsFavorite).OrderByDescending(item => item.Date)).ToList();
                 else
                     return (ApiGetMatchesRecent(refresh).Where(item => item.State == state && item.IsFavorite).OrderBy(item => item.Date)).ToList();

@@ -9,7 +9,6 @@ using Android.Views;
 using Android.Widget;
 using SybeDex.BL;
 using SybeDex.DL;
-using SybeDex.SAL;
 using Android.Support.V4.Content;
 using System.Linq;
 using Newtonsoft.Json;

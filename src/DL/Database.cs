@@ -1,12 +1,10 @@
-using SQLite.Net.Interop;
-using SQLite.Net;
-using SQLite.Net.Platform.XamarinAndroid;
+using SQLite;
 using System;
 using System.IO;
 using System.Linq;
 using SybeDex.BL;
 using SybeDex.BL.Contracts;
-using Android.OS;
+using System.Diagnostics;
 
 namespace SybeDex.DL
 {
@@ -22,25 +20,12 @@ namespace SybeDex.DL
 
         protected static string DbLocation;
         private static readonly object locker = new object();
-        private static ISQLitePlatform GetPlatform()
-        {
-            // Android N and later need their own SQLite platform.
-            if(Build.VERSION.SdkInt >= BuildVersionCodes.N)
-            {
-                return new SQLite.Net.Platform.XamarinAndroid.SQLitePlatformAndroidN();
-            }
-            else
-            {
-                return new SQLite.Net.Platform.XamarinAndroid.SQLitePlatformAndroid();
-            }
-        }
         /// <summary>
         /// Create a new DB.
         /// </summary>
         /// <param name="path">Path to the Database</param>
         protected Database(string path) :
             base(
-                GetPlatform(),
                 path)
         {
         }
@@ -214,7 +199,7 @@ namespace SybeDex.DL
             lock (locker)
             {
                 Me.Execute(string.Format("delete from \"{0}\"", typeof(T).Name));
-                Me.Execute(string.Format("delete from sqlite_sequence where name=\"{0}\"", typeof(T).Name));
+                Me.Execute("delete from sqlite_sequence where name = ?", typeof(T).Name);
             }
         }
 

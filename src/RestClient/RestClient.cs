@@ -10,6 +10,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using SybeDex.Common.Net;
 using Newtonsoft.Json;
+using System.Diagnostics;
 
 namespace SybeDex.RestClient
 {

@@ -1,5 +1,5 @@
 using System.Xml.Serialization;
-using SQLite.Net.Attributes;
+using SQLite;
 using SybeDex.BL.Contracts;
 
 namespace SybeDex.BL.Contracts

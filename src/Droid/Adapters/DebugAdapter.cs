@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Android.App;
 using Android.Views;
 using Android.Widget;
-using SybeDex.DAL.Managers;
 using SybeDex.Droid.Screens.Base;
 using SybeDex.Droid.Screens.Match;
 

@@ -4,7 +4,6 @@ using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using SybeDex.DAL.Managers;
 using SybeDex.Droid.Screens.Base;
 using SybeDex.Droid.Screens.Match;
 

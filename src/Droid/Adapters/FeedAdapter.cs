@@ -6,7 +6,7 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using SybeDex.BL;
-using SybeDex.DAL.Managers;
+using SybeDex.Droid.Screens.Feed;
 using SybeDex.Droid.Screens.Base;
 using Square.Picasso;
 

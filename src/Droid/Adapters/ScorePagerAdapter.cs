@@ -6,7 +6,7 @@ using Android.Support.V4.View;
 using Android.Views;
 using Android.Widget;
 using SybeDex.BL;
-using SybeDex.DAL.Data.MatchStatistics;
+using static SybeDex.DAL.Data.MatchStatistics;
 using Square.Picasso;
 using Color = Android.Graphics.Color;
 using SybeDex.Droid.Screens.Match;

@@ -15,14 +15,14 @@ namespace SybeDex.Droid.Adapters
 	/// Lists teams with a favourite star; the caller's list is kept by reference, so changes to it
 	/// show after NotifyDataSetChanged.
 	/// </summary>
-	public class TeamsAdapter : BaseAdapter<Team>
+	public class TeamsAdapter : BaseAdapter<SybeDex.BL.Team>
 	{
-		readonly List<Team> items;
+		readonly List<SybeDex.BL.Team> items;
 		readonly Activity context;
 		readonly bool dark;
         readonly bool starClickable;
 
-		public TeamsAdapter(Activity context, List<Team> items, bool dark = false, bool starClickable = true)
+		public TeamsAdapter(Activity context, List<SybeDex.BL.Team> items, bool dark = false, bool starClickable = true)
 		{
 			this.context = context; 
 			this.items = items;
@@ -30,7 +30,7 @@ namespace SybeDex.Droid.Adapters
             this.starClickable = starClickable;
 		}
 
-		public override Team this[int index]
+		public override SybeDex.BL.Team this[int index]
 		{
 			get { return items[index]; }
 		}

@@ -12,6 +12,7 @@ using Square.Picasso;
 
 namespace SybeDex.Droid.Adapters.Club
 {
+	using Match = SybeDex.BL.Match;
 	/// <summary>
 	/// Match cards with home and away names, logos, date and state; teams of the club get the app
 	/// colour badge.

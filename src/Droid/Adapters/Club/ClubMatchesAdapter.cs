@@ -13,6 +13,7 @@ using Android.App;
 
 namespace SybeDex.Droid.Adapters.Club
 {
+	using Match = SybeDex.BL.Match;
 	/// <summary>
 	/// Match list grouped under sticky date headers; items must be ordered so that equal dates are
 	/// adjacent, as a section starts wherever the date changes.

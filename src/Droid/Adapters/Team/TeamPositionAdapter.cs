@@ -8,7 +8,6 @@ using com.refractored.components.stickylistheaders;
 using Java.Lang;
 using SybeDex.BL;
 using SybeDex.Droid.Screens.Base;
-using SybeDex.Droid.Screens.Common;
 using Square.Picasso;
 using Object = Java.Lang.Object;
 

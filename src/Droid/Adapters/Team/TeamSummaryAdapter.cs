@@ -6,8 +6,6 @@ using Android.Views;
 using Android.Widget;
 using com.refractored.components.stickylistheaders;
 using SybeDex.Droid.Screens.Base;
-using SybeDex.Droid.Screens.Clubs;
-using SybeDex.Droid.Screens.Common;
 using SybeDex.Droid.Screens.Match;
 using Square.Picasso;
 using ActionBar = Android.Support.V7.App.ActionBar;
@@ -213,7 +211,7 @@ namespace SybeDex.Droid.Adapters.Team
             string[] split = new string[2];
             bool centerDigit = false;
             //played game
-            if (item.MatchBase.State == MatchState.Hoofdwedstrijd && String.IsNullOrEmpty(item.MatchBase.Exception))
+            if (item.MatchBase.State == MatchState.Result && String.IsNullOrEmpty(item.MatchBase.Exception))
             {
                 // A played score such as "3-1" is split into left "3" and right "1". Only the
                 // first two parts are shown.

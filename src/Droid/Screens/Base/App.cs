@@ -1,10 +1,7 @@
 using Android.App;
 using Android.Gms.Analytics;
 using Android.Graphics;
-using SybeDex.BL;
 using SybeDex.BL.Managers;
-using SybeDex.BL.Models;
-using SybeDex.Resources.Resources;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;

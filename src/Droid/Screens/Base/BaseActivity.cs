@@ -10,20 +10,12 @@ using Android.Content;
 using Android.Gms.Analytics;
 using Android.Views;
 using Android.Graphics;
-using SybeDex.Droid.Screens.Dev;
-using SybeDex.DAL.Data.DataServices.PublicDataServices;
-using DAL.Services.PublicDataServices;
-using DAL.Services.ClubDataServices;
 using SybeDex.DAL.Data;
-using DAL.Services.MemberDataServices;
 using Android.OS;
-using SybeDex.BL.Enums;
-using SybeDex.DL.API.ClubDataService.Requests;
 using Android.Support.V4.Content.PM;
 using AlertDialog = Android.Support.V7.App.AlertDialog;
 using Android.Content.PM;
 using Android.Widget;
-using SybeDex.Droid.Screens.Personen;
 using Android.Runtime;
 using Android.Graphics.Drawables;
 
@@ -289,7 +281,7 @@ namespace SybeDex.Droid.Screens.Base
 
     public class ScoreItem
     {
-        public Match Match { get; set; }
+        public SybeDex.BL.Match Match { get; set; }
 
         public MatchStatistics MatchStats { get; set; }
     }

@@ -1,7 +1,5 @@
 using System;
 using Android.Graphics;
-using DAL.Services.ClubDataServices;
-using DAL.Services.PublicDataServices;
 
 namespace SybeDex.Droid.Screens.Base
 {

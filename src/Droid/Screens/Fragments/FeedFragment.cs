@@ -11,7 +11,7 @@ using SybeDex.BL;
 using SybeDex.DAL;
 using SybeDex.Droid.Adapters;
 using SybeDex.Droid.Screens.Base;
-using SQLite.Net;
+using SQLite;
 using Square.Picasso;
 
 namespace SybeDex.Droid.Screens.Fragments
@@ -287,9 +287,8 @@ namespace SybeDex.Droid.Screens.Fragments
 
         void onFeedItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            // Position indexes the full list kept here, so it lines up with the adapter only while
-            // no filter is applied.
-            var item = items[e.Position];
+            // Position indexes the adapter's filtered list, so it matches the tapped row.
+            var item = adapter[e.Position];
 
             var date = item.Date.ToString("dd MMM").ToUpper();
             var type = item.Type.ToString();

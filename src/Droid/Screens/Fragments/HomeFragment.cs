@@ -13,6 +13,7 @@ using SybeDex.BL;
 using SybeDex.DAL;
 using SybeDex.Droid.Adapters;
 using SybeDex.Droid.Screens.Feed;
+using SybeDex.Droid.Screens.Base;
 using SybeDex.Droid.Screens.Match;
 using Lsjwzh.Widget.MaterialLoadingProgressBar;
 using Square.Picasso;

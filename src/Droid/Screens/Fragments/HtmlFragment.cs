@@ -6,6 +6,7 @@ using Android.Webkit;
 using Android.Widget;
 using Square.Picasso;
 using SybeDex.DAL;
+using SybeDex.Droid.Screens.Base;
 using Lsjwzh.Widget.MaterialLoadingProgressBar;
 
 namespace SybeDex.Droid.Screens.Fragments

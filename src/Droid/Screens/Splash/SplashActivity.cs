@@ -13,19 +13,15 @@ using Lsjwzh.Widget.MaterialLoadingProgressBar;
 using Square.Picasso;
 using Android.Support.V7.Widget;
 using SybeDex.Droid.Screens.Login;
-using SybeDex.Droid.Screens.Saldo;
 using System.Linq;
 using System.Collections.Generic;
 using System;
 using System.IO;
 using Android.Graphics;
 using SybeDex.BL;
-using SybeDex.BL.Enums;
 using SybeDex.DAL;
 using SybeDex.DAL.Data;
-using SybeDex.DL.Responses.Saldo;
 using SybeDex.DL;
-using SybeDex.Droid.Admin;
 using SybeDex.BL.Managers;
 using Android.Graphics.Drawables;
 using SybeDex.Droid.Screens.Conditions;
@@ -132,8 +128,8 @@ namespace SybeDex.Droid.Screens.Splash
                 {
                     System.Console.WriteLine("### HOST REACHABLE ###");
 
-                    // With no club code, nothing is updated and UpdateFinished never fires, so the
-                    // splash stays on the loader.
+                    // With no club code there is nothing to update, so LoadUi opens club
+                    // selection at once.
                     if (!string.IsNullOrEmpty(App.ClubCode))
                     {
                         // The handler is detached before it is attached so that retries through
@@ -142,6 +138,10 @@ namespace SybeDex.Droid.Screens.Splash
                         UpdateManager.UpdateFinished -= UpdateFinished;
                         UpdateManager.UpdateFinished += UpdateFinished;
                         await UpdateManager.Update(App.ClubCode, false);
+                    }
+                    else
+                    {
+                        RunOnUiThread(LoadUi);
                     }
                 }
                 else
@@ -268,9 +268,10 @@ namespace SybeDex.Droid.Screens.Splash
                             alertDialogBuilder1.SetCancelable(false);
                             alertDialogBuilder1.SetPositiveButton(Extensions.Translate("knop_oke"), (a, b) => 
                             {
-                                // A rejected club code is cleared so that the next LoadUi can fall
-                                // back to club selection. App.ClubCode itself is not cleared here.
+                                // A rejected club code is cleared, in the setting and in
+                                // App.ClubCode, so that the next LoadUi falls back to club selection.
                                 AppUtils.SaveSetting(AppConstants.CLUBCODE,string.Empty);
+                                App.ClubCode = string.Empty;
                                 LoadUi();
                             });
 

@@ -61,29 +61,27 @@ namespace SybeDex.Droid.Screens.Splash
                 webView.LoadDataWithBaseURL(null, bannerHtml, "text/html", "utf-8", null);
             }
 
-            // The timer opens the main screen on the UI thread after 5000 ms, unless it is aborted
-            // first.
+            // The timer opens the main screen on the UI thread after 5000 ms, unless the screen was
+            // closed first (Finish sets IsFinishing).
             waitThread = new Thread(new ThreadStart(() => 
             {
                 Thread.Sleep(5000);
-                RunOnUiThread(loadMainScreen);
+                RunOnUiThread(() => { if (!IsFinishing) loadMainScreen(); });
             }));
             waitThread.Start();
         }
 
         /// <summary>
-        /// The timer is stopped before navigating, so the main screen is not opened a second time
-        /// when the 5 seconds end.
+        /// Navigating finishes this screen, so the timer skips its own navigation and the main
+        /// screen is not opened a second time when the 5 seconds end.
         /// </summary>
         public override void OnBackPressed()
         {
-            waitThread.Abort();
             loadMainScreen();
         }
 
         private void nextPage(object sender, EventArgs e)
         {
-            waitThread.Abort();
             loadMainScreen();
         }
 
