@@ -62,7 +62,9 @@ namespace Android.Widget
 
         public new class LayoutParams : MarginLayoutParams
         {
+            public float Weight;
             public LayoutParams(int width, int height) : base(width, height) { }
+            public LayoutParams(int width, int height, float weight) : base(width, height) { Weight = weight; }
         }
     }
 

@@ -128,9 +128,9 @@ namespace SybeDex.Droid.Screens.Splash
                 {
                     System.Console.WriteLine("### HOST REACHABLE ###");
 
-                    // With no club code there is nothing to update, so LoadUi opens club
-                    // selection at once.
-                    if (!string.IsNullOrEmpty(App.ClubCode))
+                    // The universal app has no club code yet: it updates the shared tables without
+                    // one, and LoadUi then opens club selection.
+                    if (!string.IsNullOrEmpty(App.ClubCode) || App.IsUniversal)
                     {
                         // The handler is detached before it is attached so that retries through
                         // Load never subscribe it twice. A double subscription would run LoadUi
@@ -138,10 +138,6 @@ namespace SybeDex.Droid.Screens.Splash
                         UpdateManager.UpdateFinished -= UpdateFinished;
                         UpdateManager.UpdateFinished += UpdateFinished;
                         await UpdateManager.Update(App.ClubCode, false);
-                    }
-                    else
-                    {
-                        RunOnUiThread(LoadUi);
                     }
                 }
                 else
