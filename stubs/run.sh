@@ -15,13 +15,13 @@ while (echo > /dev/tcp/127.0.0.1/$port) 2>/dev/null; do port=$((port + 1)); done
 log=$(mktemp -t clubapi.XXXXXX.log)
 dotnet stubs/ClubApi/bin/Debug/net10.0/ClubApi.dll --urls http://127.0.0.1:$port >"$log" 2>&1 &
 service=$!
-trap 'kill $service 2>/dev/null' EXIT
+trap 'kill $service 2>/dev/null; rm -f "$log"' EXIT
 
 for i in $(seq 1 100); do
     curl -s -o /dev/null http://127.0.0.1:$port/proefabbo && break
-    kill -0 $service 2>/dev/null || { echo "club service did not start, see $log" >&2; exit 1; }
+    kill -0 $service 2>/dev/null || { cat "$log" >&2; echo "club service did not start" >&2; exit 1; }
     sleep 0.2
 done
-echo "club service on http://127.0.0.1:$port/ (log: $log)" >&2
+echo "club service on http://127.0.0.1:$port/" >&2
 
 dotnet stubs/Android.Runner/bin/Debug/net10.0/Android.Runner.dll --api http://127.0.0.1:$port/ --host google.com=127.0.0.1:$port "$@"

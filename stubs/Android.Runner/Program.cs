@@ -2,6 +2,7 @@
 // prints the current screen as text and takes typed commands (tap, list row, pager page, spinner, dialog, refresh,
 // back, a file for a camera/gallery request). The app's own console output (its log) goes to stderr.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -29,8 +30,8 @@ namespace Android.Runner
         {
             string data = null, temp = null, package = null, api = null, location = null;
             bool fresh = false, camera = false;
-            var hosts = new System.Collections.Generic.List<string>();
-            var denied = new System.Collections.Generic.List<string>();
+            var hosts = new List<string>();
+            var denied = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {
                 string value = i + 1 < args.Length ? args[i + 1] : null;
@@ -148,8 +149,8 @@ namespace Android.Runner
                 case "row" when n >= 0:
                     return Device.Run(() =>
                     {
-                        var list = Find<ListView>(id);
-                        if (list == null || n >= list.ChildCount)
+                        var list = Find<ListView>(id, l => n < l.ChildCount);
+                        if (list == null)
                             return "no such list or row";
                         Device.Post(() => list.PerformItemClick(list.GetChildAt(n), n, list.Adapter.GetItemId(n)));
                         return null;
@@ -157,8 +158,8 @@ namespace Android.Runner
                 case "page" when n >= 0:
                     return Device.Run(() =>
                     {
-                        var pager = Find<ViewPager>(id);
-                        if (pager == null || n >= pager.ChildCount)
+                        var pager = Find<ViewPager>(id, p => n < p.ChildCount);
+                        if (pager == null)
                             return "no such pager or page";
                         Device.Post(() => pager.CurrentItem = n);
                         return null;
@@ -166,8 +167,8 @@ namespace Android.Runner
                 case "select" when n >= 0:
                     return Device.Run(() =>
                     {
-                        var spinner = Find<Spinner>(id);
-                        if (spinner == null || n >= spinner.ChildCount)
+                        var spinner = Find<Spinner>(id, p => n < p.ChildCount);
+                        if (spinner == null)
                             return "no such spinner or row";
                         Device.Post(() => spinner.SetSelection(n));
                         return null;
@@ -175,7 +176,7 @@ namespace Android.Runner
                 case "refresh":
                     return Device.Run(() =>
                     {
-                        var layout = Find<SwipeRefreshLayout>(args.Length > 0 ? args[0] : null);
+                        var layout = Find<SwipeRefreshLayout>(args.Length > 0 ? args[0] : null, l => true);
                         if (layout == null)
                             return "no refresh layout";
                         Device.Post(layout.PerformRefresh);
@@ -276,17 +277,17 @@ namespace Android.Runner
             return null;
         }
 
-        private static System.Collections.Generic.IEnumerable<(View View, View[] Path)> Visible()
+        private static IEnumerable<(View View, View[] Path)> Visible()
         {
             var activity = Device.Current;
             return activity == null ? Enumerable.Empty<(View, View[])>() : Screen.Visible(Device.ContentView(activity), new View[0]);
         }
 
-        /// <summary>The first visible view of type T, with the given id name when one is given.</summary>
-        private static T Find<T>(string id) where T : View
+        /// <summary>The first visible view of type T that fits (has row or page n), with the given id name when one is given.</summary>
+        private static T Find<T>(string id, Func<T, bool> fits) where T : View
         {
             return Visible().Select(v => v.View).OfType<T>()
-                .FirstOrDefault(v => id == null || string.Equals(Screen.IdName(v), id, StringComparison.OrdinalIgnoreCase));
+                .FirstOrDefault(v => fits(v) && (id == null || string.Equals(Screen.IdName(v), id, StringComparison.OrdinalIgnoreCase)));
         }
     }
 }
