@@ -86,7 +86,7 @@ namespace Android.Content
         public void StartActivity(Intent intent) { Device.StartActivity(null, intent, -1); }
     }
 
-    public class Intent : Java.Lang.Object
+    public class Intent : Java.Lang.Object, IParcelable
     {
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
         public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
@@ -94,6 +94,7 @@ namespace Android.Content
         public const string ActionView = "android.intent.action.VIEW";
         public const string ExtraSubject = "android.intent.extra.SUBJECT";
         public const string ExtraText = "android.intent.extra.TEXT";
+        public const string ExtraIntent = "android.intent.extra.INTENT";
 
         private readonly List<string> categories = new List<string>();
 
@@ -116,7 +117,7 @@ namespace Android.Content
         public static Intent CreateChooser(Intent target, string title)
         {
             var chooser = new Intent("android.intent.action.CHOOSER");
-            chooser.Extras.Put("android.intent.extra.INTENT", target);
+            chooser.Extras.Put(ExtraIntent, target);
             chooser.Extras.Put("android.intent.extra.TITLE", title);
             return chooser;
         }
@@ -139,6 +140,7 @@ namespace Android.Content
         public Intent PutExtra(string name, IParcelable value) { Extras.Put(name, value); return this; }
 
         public string GetStringExtra(string name) { return Extras.GetString(name); }
+        public IParcelable GetParcelableExtra(string name) { return Extras.GetParcelable(name); }
         public bool GetBooleanExtra(string name, bool defaultValue) { return Extras.ContainsKey(name) ? Extras.GetBoolean(name) : defaultValue; }
         public int GetIntExtra(string name, int defaultValue) { return Extras.ContainsKey(name) ? Extras.GetInt(name) : defaultValue; }
     }

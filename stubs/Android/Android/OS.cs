@@ -41,6 +41,7 @@ namespace Android.OS
         public bool GetBoolean(string key) { return values.TryGetValue(key, out var value) && value is bool b && b; }
         public string GetString(string key) { return values.TryGetValue(key, out var value) ? value as string : null; }
         internal int GetInt(string key) { return values.TryGetValue(key, out var value) && value is int i ? i : 0; }
+        public IParcelable GetParcelable(string key) { return values.TryGetValue(key, out var value) ? value as IParcelable : null; }
     }
 
     public static class Environment
