@@ -234,10 +234,7 @@ namespace Android.Support.V7.App
             public Builder SetTitle(string title) { dialog.Title = title; return this; }
             public Builder SetMessage(string message) { dialog.Message = message; return this; }
             public Builder SetCancelable(bool cancelable) { dialog.Cancelable = cancelable; return this; }
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { dialog.Items = items; dialog.items = handler; return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.PositiveText = text; dialog.positive = handler; return this; }
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.NegativeText = text; dialog.negative = handler; return this; }
-            public AlertDialog Create() { return dialog; }
             public AlertDialog Show() { dialog.Show(); return dialog; }
         }
     }
