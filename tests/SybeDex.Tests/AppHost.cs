@@ -43,10 +43,10 @@ namespace SybeDex.Tests
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             Url = "http://127.0.0.1:" + port + "/";
-            var info = new ProcessStartInfo("dotnet", "\"" + dll + "\" --urls " + Url.TrimEnd('/')) { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = Path.GetDirectoryName(dll) };
+            var info = new ProcessStartInfo("dotnet", "\"" + dll + "\" --urls " + Url.TrimEnd('/')) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = Path.GetDirectoryName(dll) };
             service = Process.Start(info);
-            service.OutputDataReceived += (s, e) => { };
             service.BeginOutputReadLine();
+            service.BeginErrorReadLine();
             AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { service.Kill(); } catch { } };
             using (var http = new HttpClient())
             {
