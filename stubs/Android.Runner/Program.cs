@@ -53,12 +53,14 @@ namespace Android.Runner
                 i++;
             }
 
-            // First, before anything opens the database: the app's SQLite file goes under the Personal folder ($HOME).
+            // First, before anything opens the database: the app's SQLite file goes under the Personal folder
+            // ($HOME/Documents on .NET, which must exist).
             if (data == null)
                 data = temp = Directory.CreateTempSubdirectory("sybedex-").FullName;
             else if (fresh && Directory.Exists(data))
                 Directory.Delete(data, true);
             data = Directory.CreateDirectory(data).FullName;
+            Directory.CreateDirectory(Path.Combine(data, "Documents"));
             Environment.SetEnvironmentVariable("HOME", data);
 
             Device.DataDir = data;
