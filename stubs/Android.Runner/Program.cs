@@ -200,7 +200,7 @@ namespace Android.Runner
         }
 
         /// <summary>
-        /// Finds a visible view by id name, else by text (exact, then contains). The tap goes to the first clickable
+        /// Finds a visible view by id name, else by text (exact, then contains), else by image source. The tap goes to the first clickable
         /// view from there up; reaching a list first means an item click on that row (a selection for a spinner).
         /// </summary>
         private static string Tap(string target)
@@ -211,6 +211,8 @@ namespace Android.Runner
                 found = views.FirstOrDefault(v => v.View is TextView t && string.Equals(Screen.Flat(t.Text), target, StringComparison.OrdinalIgnoreCase));
             if (found.View == null)
                 found = views.FirstOrDefault(v => v.View is TextView t && Screen.Flat(t.Text).Contains(target, StringComparison.OrdinalIgnoreCase));
+            if (found.View == null)
+                found = views.FirstOrDefault(v => v.View is ImageView image && (image.ImageSource ?? "").Contains(target, StringComparison.OrdinalIgnoreCase));
             if (found.View == null)
                 return "no visible view \"" + target + "\"";
 
