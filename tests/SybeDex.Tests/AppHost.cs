@@ -28,15 +28,16 @@ namespace SybeDex.Tests
         public static string Url;
         public static string Home;
         private static Process service;
+        private static string root, config;
 
         public static void Init()
         {
             if (service != null)
                 return;
-            var root = AppContext.BaseDirectory;
+            root = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "SybeDex.sln")))
                 root = Path.GetDirectoryName(root.TrimEnd('/'));
-            var config = AppContext.BaseDirectory.Contains("/Release/") ? "Release" : "Debug";
+            config = AppContext.BaseDirectory.Contains("/Release/") ? "Release" : "Debug";
             var dll = Path.Combine(root, "stubs", "ClubApi", "bin", config, "net10.0", "ClubApi.dll");
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -82,6 +83,25 @@ namespace SybeDex.Tests
             if (termsAccepted)
                 Prefs().Edit().PutString(AppConstants.VIEWEDCONDITIONS, "true").Commit();
             Device.Launch(typeof(App).Assembly);
+        }
+
+        /// <summary>
+        /// A new device: the runner (stubs/Android.Runner) in a process of its own, on a fresh data folder, starts the club
+        /// build against the service with these options; returns the screens it printed for the commands.
+        /// </summary>
+        public static string RunNewDevice(string options, params string[] commands)
+        {
+            Init();
+            var dll = Path.Combine(root, "stubs", "Android.Runner", "bin", config, "net10.0", "Android.Runner.dll");
+            var info = new ProcessStartInfo("dotnet", "\"" + dll + "\" --package " + ClubPackage + " --api " + Url + " " + options) { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (var runner = Process.Start(info))
+            {
+                runner.BeginErrorReadLine();
+                runner.StandardInput.WriteLine(string.Join("\n", commands) + "\nquit");
+                var screens = runner.StandardOutput.ReadToEnd();
+                runner.WaitForExit();
+                return screens;
+            }
         }
 
         /// <summary>The app's settings (AppUtils.LoadSetting/SaveSetting).</summary>

@@ -60,12 +60,15 @@ namespace SybeDex.Tests
         [Fact]
         public void NoConnectionOrFailedUpdateOffersRetry()
         {
+            // A new device has not synced yet: its texts come from the seed database.
+            var screens = AppHost.RunNewDevice("--host google.com=127.0.0.1:1", "wait 2000");
+            Assert.Contains("[dialog]  - Er is geen internetverbinding.\n  buttons: positive \"Opnieuw proberen\"", screens);
             Network.HostMap.Remove("google.com", out var address);
             try
             {
                 AppHost.Start(AppHost.ClubPackage);
                 var dialog = AppHost.WaitDialog();
-                Assert.Equal("error_geen_verbinding".Translate(), dialog.Message);
+                Assert.Equal("Er is geen internetverbinding.", dialog.Message);
                 var baseUrl = ApiParserDWS.BaseUrl;
                 ApiParserDWS.BaseUrl = "http://127.0.0.1:9/";
                 Network.HostMap["google.com"] = address;
@@ -74,7 +77,7 @@ namespace SybeDex.Tests
                     dialog.Click(-1);
                     Assert.True(Device.WaitFor(() => Device.Dialogs.Count == 1 && Device.Dialogs[0] != dialog, 30000));
                     dialog = AppHost.WaitDialog();
-                    Assert.Equal("error_onbekend".Translate(), dialog.Title);
+                    Assert.Equal("Er ging iets mis.", dialog.Title);
                 }
                 finally { ApiParserDWS.BaseUrl = baseUrl; }
                 dialog.Click(-1);
