@@ -121,11 +121,20 @@ namespace SybeDex.Tests
             var main = AppHost.StartMain();
             Open(main, ScreenType.MEDIA);
             var list = FeedList(main);
-            var thumb = Device.Run(() => AppHost.Walk(list).First(v => v is LinearLayout && v.Tag != null && v.Tag.ToString().StartsWith("http")));
-            var url = Device.Run(() => thumb.Tag.ToString());
-            Device.Run(() => thumb.PerformClick());
-            var detail = AppHost.WaitFor<MediaDetailScreen>();
-            Assert.Equal(url, Device.Run(() => detail.Intent.GetStringExtra("url")));
+            // A photo opens in the image view, a video file in the web view.
+            foreach (var video in new[] { false, true })
+            {
+                var thumb = Device.Run(() => AppHost.Walk(list).First(v => v is LinearLayout && v.Tag != null && v.Tag.ToString().StartsWith("http") && v.Tag.ToString().EndsWith(".mp4") == video));
+                var url = Device.Run(() => thumb.Tag.ToString());
+                Device.Run(() => thumb.PerformClick());
+                var detail = AppHost.WaitFor<MediaDetailScreen>();
+                var web = AppHost.Find<WebView>(Root(detail), Resource.Id.webview);
+                var image = AppHost.Find<ImageView>(Root(detail), Resource.Id.image);
+                Assert.Equal(video ? url : null, Device.Run(() => web.Url));
+                Assert.Equal(video ? null : url, Device.Run(() => image.ImageSource));
+                Device.Back();
+                AppHost.WaitFor<MainActivity>();
+            }
         }
     }
 }
