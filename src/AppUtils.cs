@@ -73,9 +73,9 @@ namespace SybeDex
 
         public static Android.Graphics.Color GetColor(int color)
         {
-            // Turns the resource colour into ARGB hex text before parsing it. For example,
-            // 0xFF0C60AA becomes "#ff0c60aa".
-            return Android.Graphics.Color.ParseColor("#" + Java.Lang.Integer.ToHexString(ContextCompat.GetColor(Application.Context, color)));
+            // Turns the resource colour into ARGB hex text before parsing it, padded to eight
+            // digits. For example, 0xFF0C60AA becomes "#ff0c60aa" and 0x00FFFFFF "#00ffffff".
+            return Android.Graphics.Color.ParseColor("#" + Java.Lang.Integer.ToHexString(ContextCompat.GetColor(Application.Context, color)).PadLeft(8, '0'));
         }
 
         /// <summary>
@@ -119,8 +119,11 @@ namespace SybeDex
             {
                 cursor.MoveToFirst();
                 int columnIndex = cursor.GetColumnIndex(MediaStore.MediaColumns.Data);
-                return cursor.GetString(columnIndex);
+                string path = cursor.GetString(columnIndex);
+                cursor.Close();
+                return path;
             }
+            cursor?.Close();
             return null;
         }
 
@@ -314,6 +317,7 @@ namespace SybeDex
                 Java.Net.SocketAddress socketAddress = new Java.Net.InetSocketAddress(host, port);
                 Java.Net.Socket sock = new Java.Net.Socket();
                 sock.Connect(socketAddress, 2000); // milliseconds.
+                sock.Close();
                 return true;
             }
             catch (System.Exception ex)
@@ -361,7 +365,7 @@ namespace SybeDex
             {
                 FileInputStream inputStream = new FileInputStream(file);
                 inputStream.Read(buff);
-                base64 = System.Convert.ToBase64String(Android.Util.Base64.Encode(buff, Android.Util.Base64Flags.Default));
+                base64 = System.Convert.ToBase64String(buff);
                 inputStream.Close();
             }
             catch (IOException e)

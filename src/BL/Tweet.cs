@@ -86,9 +86,9 @@ namespace SybeDex.BL
         }
 
         /// <summary>
-        /// Encodes first, then links URLs, then mentions. Links are made by replacing text, so a
-        /// URL or mention that appears twice gets wrapped again, and a mention inside a link it
-        /// just added can be matched as well.
+        /// Encodes first, then links URLs, then mentions. Each match is wrapped once where it
+        /// stands, so a repeated URL or mention, or one that starts another, is linked once. A
+        /// mention inside a link just added can still be matched.
         /// </summary>
         public string TextAsHtml()
         {
@@ -99,12 +99,9 @@ namespace SybeDex.BL
                 // Encoding before matching keeps raw markup in the post inert. It also turns &
                 // into &amp; before the URL pattern runs.
                 text = WebUtility.HtmlEncode(text);
-                var urlMatches = _parseUrls.Matches(text);
-                foreach (System.Text.RegularExpressions.Match match in urlMatches)
-                    text = text.Replace(match.Value, string.Format("<a href=\"{0}\" target=\"_blank\">{0}</a>", match.Value));
+                text = _parseUrls.Replace(text, match => string.Format("<a href=\"{0}\" target=\"_blank\">{0}</a>", match.Value));
 
-                var mentionMatches = _parseMentions.Matches(text);
-                foreach (System.Text.RegularExpressions.Match match in mentionMatches)
+                text = _parseMentions.Replace(text, match =>
                 {
                     // valid mention
                     if (match.Groups.Count == 3)
@@ -112,9 +109,10 @@ namespace SybeDex.BL
                         var username = match.Groups[2].Value;
                         var usernameFormatted = "@" + username;
 
-                        text = text.Replace(usernameFormatted, string.Format("<a href=\"http://twitter.com/{0}\" target=\"_blank\">{1}</a>", username, usernameFormatted));
+                        return match.Groups[1].Value + string.Format("<a href=\"http://twitter.com/{0}\" target=\"_blank\">{1}</a>", username, usernameFormatted);
                     }
-                }                
+                    return match.Value;
+                });
             }
             return text;
         }

@@ -42,8 +42,8 @@ namespace SybeDex.DAL
         }
 
         /// <summary>
-        /// Loads the club config for the given id. The cache is cleared first, so nothing cached
-        /// for a previous club survives a re-init. Success is reported through result.Type, not by
+        /// Loads the club config for the given id. The cache and the teams are cleared first, so
+        /// nothing loaded for a previous club survives a re-init. Success is reported through result.Type, not by
         /// throwing.
         /// </summary>
         public static AppResult<DataResponse<bool>> Init(string id, bool all = true)
@@ -54,6 +54,7 @@ namespace SybeDex.DAL
 
                 // Config ophalen
                 ClearCache();
+                Teams = new List<Team>();
                 ApiParserDWS.ItemResponse<Config> config = ApiParserDWS.Default.Init(id);
                 if (config.ResultCode == ApiParserDWS.ResultCode.Succes)
                 {
@@ -184,9 +185,9 @@ namespace SybeDex.DAL
             return AppData.PerformWork<List<Team>>(delegate {
                 if (!string.IsNullOrEmpty(categorie))
                 {
-                    // Matching ignores case. A team with a null Categorie would throw here, unlike
-                    // GetTeamsCategories, which skips nulls.
-                    return (ApiGetTeams().Where(item => item.Categorie.ToLower().Equals(categorie.ToLower()))).ToList();
+                    // Matching ignores case. A team with a null Categorie is skipped, as in
+                    // GetTeamsCategories.
+                    return (ApiGetTeams().Where(item => item.Categorie != null && item.Categorie.ToLower().Equals(categorie.ToLower()))).ToList();
                 }
                 else
                 {
@@ -832,7 +833,7 @@ namespace SybeDex.DAL
                 List<NewsItem> newsfeed = new List<NewsItem>();
 
                 // Groups this match's media by date and hour, where ApiGetMedia groups by day.
-                var media = ApiGetMedia().Where(item => item.MatchId == id).ToList();
+                var media = ApiGetMedia()?.Where(item => item.MatchId == id).ToList();
                 if (media != null)
                 {
                     string lastdate = "";

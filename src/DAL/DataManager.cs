@@ -29,7 +29,7 @@ namespace SybeDex.DAL
 
         private static readonly object CacheLock = new object();
         /// <summary>
-        /// Only writes take CacheLock; reads and removals do not.
+        /// Reads, writes and removals all take CacheLock.
         /// </summary>
         private static readonly Dictionary<Type, object> CacheData = new Dictionary<Type, object>();
         
@@ -206,12 +206,13 @@ namespace SybeDex.DAL
         }
         #endregion
         /// <summary>
-        /// Removes all favourites and the club's UpdateDevice row; memory caches are left
-        /// untouched.
+        /// Removes all favourites and the club's UpdateDevice row; the favourites' memory cache
+        /// is cleared with them.
         /// </summary>
         public static void ResetClub()
         {
             Database.ClearTable<Favorite>();
+            ClearCacheData<Favorite>();
             var uitem = (from item in Database.GetItems<UpdateDevice>() where item.Table == "club" select item).FirstOrDefault();
             if (uitem != null)
             {
@@ -250,7 +251,8 @@ namespace SybeDex.DAL
         #region ClearCacheData
         public static void ClearMemoryCache()
         {
-            CacheData.Clear();
+            lock (CacheLock)
+                CacheData.Clear();
         }
 
         public static void ClearMemoryCache<T>() where T : class, IBusinessEntity, new()
@@ -268,17 +270,21 @@ namespace SybeDex.DAL
         {
             var key = typeof(T);
 
-            if (!CacheData.ContainsKey(key) || CacheData[key] == null)
+            lock (CacheLock)
             {
-                AddToCacheData<T>(key, (from item in Database.GetItems<T>() select item).ToList());                
-            }
+                if (!CacheData.ContainsKey(key) || CacheData[key] == null)
+                {
+                    AddToCacheData<T>(key, (from item in Database.GetItems<T>() select item).ToList());                
+                }
 
-            return CacheData[key] as List<T>;
+                return CacheData[key] as List<T>;
+            }
         }
 
         private static void ClearCacheData<T>() where T : class, IBusinessEntity, new()
         {
-            CacheData.Remove(typeof(T));
+            lock (CacheLock)
+                CacheData.Remove(typeof(T));
         }
 
         /// <summary>

@@ -128,8 +128,8 @@ namespace SybeDex.RestClient
         }
 
         /// <summary>
-        /// Builds and sends the request with HttpWebRequest. POST and PUT bodies are written before
-        /// the headers and credentials are set.
+        /// Builds and sends the request with HttpWebRequest. The headers and credentials are set
+        /// before a POST or PUT body is written.
         /// </summary>
         public RestResponse RequestExecute(string url, HttpMethod method, object body = null, NameValueCollection headers = null, ICredentials credentials = null)
         {
@@ -138,11 +138,17 @@ namespace SybeDex.RestClient
             request.ContentType = ContentType;
             request.Method = GetHttpMethodText(method);
 
+            if (headers != null)
+                request.Headers.Add(headers);
+
+            if (credentials != null)
+                request.Credentials = credentials;
+
             if (method == HttpMethod.Post || method == HttpMethod.Put)
             {
                 if (body == null) throw new Exception("No body given");
-                // Opening the request stream happens before the body is written, so the method and
-                // content type above have to be set by now.
+                // Opening the request stream happens before the body is written, so the method,
+                // content type and headers above have to be set by now.
                 var requestStream = request.GetRequestStream();
                 switch (RequestFormat)
                 {
@@ -164,13 +170,14 @@ namespace SybeDex.RestClient
                             int blockNumber = 0;
                             int totalInputBlocks = transform.InputBlockSize;
                             var outputBytes = new byte[transform.OutputBlockSize];
-                            var buffer = new byte[bytesToPost.Length];
-                            bytesToPost.Read(buffer, 0, buffer.Length);
+                            var memoryStream = new MemoryStream();
+                            bytesToPost.CopyTo(memoryStream);
+                            var buffer = memoryStream.ToArray();
                             // Converts full input blocks one at a time, then TransformFinalBlock
                             // pads the rest. For example, a 7-byte buffer with 3-byte blocks gives
                             // two full blocks and a 1-byte tail, for 12 output characters.
                             while(buffer.Length - blockNumber > totalInputBlocks) {
-                                transform.TransformBlock(buffer, blockNumber, buffer.Length - blockNumber, outputBytes, 0);
+                                transform.TransformBlock(buffer, blockNumber, transform.InputBlockSize, outputBytes, 0);
                                 blockNumber += transform.InputBlockSize;
                                 requestStream.Write(outputBytes, 0, transform.OutputBlockSize);
                             }
@@ -181,13 +188,8 @@ namespace SybeDex.RestClient
                     default:
                         throw new Exception("Invalid requestFormat");
                 }
+                requestStream.Close();
             }
-
-            if (headers != null)
-                request.Headers.Add(headers);
-
-            if (credentials != null)
-                request.Credentials = credentials;
 
             return new RestResponse().Execute(request, ResponseFormat);
             

@@ -94,6 +94,11 @@ namespace SybeDex.Tests
 
             Assert.Equal(new[] { "Senioren", "Junioren" }, AppData.GetTeamsCategories().Wait().Result);
             Assert.Equal(new[] { "T100", "T102" }, AppData.GetTeamsCategorie("senioren").Wait().Result.Select(t => t.TeamId));
+
+            // Another club's teams replace these; its team without a category is in no category.
+            Assert.True(AppData.Init("vv-voorbeeld").Wait().Result.Result);
+            Assert.Equal(new[] { "T200" }, AppData.GetTeamsCategorie("senioren").Wait().Result.Select(t => t.TeamId));
+            Assert.True(AppData.Init("my-club").Wait().Result.Result);
         }
 
         [Fact]
@@ -153,6 +158,11 @@ namespace SybeDex.Tests
             Assert.False(DataManager.FavoriteToggle("T101"));
             Assert.Empty(Database.GetItems<Favorite>());
             Assert.False(DataManager.HasFavorites());
+
+            // Resetting the club forgets favourites that were already read.
+            Assert.True(DataManager.FavoriteToggle("T101") && DataManager.IsFavorite("T101"));
+            DataManager.ResetClub();
+            Assert.False(DataManager.IsFavorite("T101"));
         }
 
         [Fact]

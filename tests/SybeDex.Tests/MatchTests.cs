@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -17,7 +18,7 @@ using Id = SybeDex.Resource.Id;
 
 namespace SybeDex.Tests
 {
-    /// <summary>Jobs 9 and 10: the match screen, its tabs, sharing and the upload of a photo.</summary>
+    /// <summary>Jobs 9 and 10: the match screen, its tabs, sharing and the upload of a photo or video.</summary>
     public class MatchTests
     {
         /// <summary>Opens the match screen from the running app as a tapped match does, and waits for its tabs.</summary>
@@ -113,6 +114,20 @@ namespace SybeDex.Tests
             AppHost.WaitFor<MainActivity>();
             root = Open(main, "M1004", "T100", "C1");
             Assert.True(Device.WaitFor(() => Thumbs(root).Any(url => url.EndsWith("-M1004.jpg")), 30000), "upload not listed");
+
+            // A picked video is stored as it is.
+            var video = Path.Combine(AppHost.Home, "upload.mp4");
+            File.WriteAllBytes(video, new byte[] { 0, 0, 0, 24, 102, 116, 121, 112 });
+            Device.Run(() => AppHost.Find<Button>(root, Id.mediaAddButton).PerformClick());
+            AppHost.WaitDialog().Click(3);
+            Device.DeliverResult(Result.Ok, new Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(video))));
+            AppHost.WaitDialog().Click(-1);
+            using (var http = new HttpClient())
+            {
+                var stored = "";
+                Assert.True(Device.WaitFor(() => (stored = Regex.Match(http.GetStringAsync(AppHost.Url + "media?club=my-club").Result, "files/[^\"]*-M1004\\.mp4").Value) != "", 20000), "video not stored");
+                Assert.Equal(File.ReadAllBytes(video), http.GetByteArrayAsync(AppHost.Url + stored).Result);
+            }
             Assert.Empty(Device.Errors);
         }
 

@@ -45,6 +45,8 @@ namespace Java.Net
             }
         }
 
+        public void Close() { client.Close(); }
+
         public override void Dispose() { client.Dispose(); }
     }
 
