@@ -144,6 +144,18 @@ namespace SybeDex.Tests
             return Device.Run(() => string.Join("\n", Walk(root).OfType<TextView>().Select(t => t.Text).Where(t => !string.IsNullOrEmpty(t))));
         }
 
+        /// <summary>Binds row `to` into the view made for row `from`, as a list reuses a row scrolled out of sight.</summary>
+        public static View Recycle(BaseAdapter adapter, ListView list, int from, int to)
+        {
+            return Device.Run(() => adapter.GetView(to, adapter.GetView(from, null, list), list));
+        }
+
+        /// <summary>What the visible image views with this id under root were last given.</summary>
+        public static string[] Images(View root, int id)
+        {
+            return Device.Run(() => Walk(root).Where(v => v.Id == id).Select(v => ((ImageView)v).ImageSource).ToArray());
+        }
+
         public static System.Collections.Generic.IEnumerable<View> Walk(View view)
         {
             if (view == null || view.Visibility != ViewStates.Visible)

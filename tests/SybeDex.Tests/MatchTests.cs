@@ -65,6 +65,15 @@ namespace SybeDex.Tests
             Assert.Equal(("Sportpark De Wei", 52.0907, 5.1214), (marker.Title, marker.Position.Latitude, marker.Position.Longitude));
             Assert.Contains(Thumbs(root), url => url.EndsWith("foto1_105x80.png"));
             Assert.StartsWith("Uitslag 2-1 (", Shared(root));
+            // Pages made anew by a data-set change: choosing the map tab reloads the page shown, not the one it replaced.
+            var pager = AppHost.Find<ViewPager>(root, Id.pageViewPager);
+            Network.Location = null;
+            Device.Run(() => pager.Adapter.NotifyDataSetChanged());
+            Device.WaitIdle();
+            Assert.True(string.IsNullOrEmpty(AppHost.Find<TextView>(root, Id.mapDistance).Text));
+            Network.Location = new Location("gps") { Latitude = 52.0, Longitude = 5.0 };
+            Device.Run(() => pager.CurrentItem = 1);
+            Assert.True(Device.WaitFor(() => AppHost.Find<TextView>(root, Id.mapDistance).Text == "13.1 km / 15 min", 30000), "map tab not reloaded");
             Assert.Empty(Device.Errors);
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Android.Host;
 using Android.Views;
@@ -6,6 +7,7 @@ using Android.Widget;
 using SybeDex.BL;
 using SybeDex.DAL;
 using SybeDex.DL;
+using SybeDex.Droid.Adapters;
 using SybeDex.Droid.Screens.Base;
 using SybeDex.Droid.Screens.Conditions;
 using SybeDex.Droid.Screens.Login;
@@ -39,6 +41,9 @@ namespace SybeDex.Tests
             var screen = AppHost.WaitFor<ClubSelectScreen>();
             var list = AppHost.Find<ListView>(Device.ContentView(screen), Resource.Id.clubList);
             Assert.True(Device.WaitFor(() => list.Adapter != null && list.Adapter.Count >= 2, 20000));
+            // A reused row of a club without a logo keeps no logo of the club before.
+            var clubs = new List<DWSClub> { Device.Run(() => ((ClubSelectAdapter)list.Adapter)[0]), new DWSClub { Name = "VV Zonder Logo" } };
+            Assert.Equal(new string[] { null }, AppHost.Images(AppHost.Recycle(new ClubSelectAdapter(screen, clubs), list, 0, 1), Resource.Id.icon));
             var row = Device.Run(() => Enumerable.Range(0, list.ChildCount).First(i => AppHost.Texts(list.GetChildAt(i)).Contains("Voorbeeld")));
             Device.Run(() => list.PerformItemClick(list.GetChildAt(row), row, row));
             AppHost.WaitFor<MainActivity>(40000);

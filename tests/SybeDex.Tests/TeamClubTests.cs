@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Android.Host;
 using Android.Support.V4.View;
@@ -8,6 +9,10 @@ using SybeDex.BL;
 using SybeDex.DAL;
 using SybeDex.DL;
 using SybeDex.Droid.Adapters;
+using SybeDex.Droid.Adapters.Club;
+using SybeDex.Droid.Adapters.Favorites;
+using SybeDex.Droid.Adapters.Team;
+using SybeDex.Droid.Screens.Base;
 using SybeDex.Droid.Screens.Club;
 using SybeDex.Droid.Screens.Match;
 using SybeDex.Droid.Screens.Teams;
@@ -71,6 +76,13 @@ namespace SybeDex.Tests
             Page(pager, 0, "ROOD-WIT '58 JO17-1");
             Page(pager, 1, "FC DORP JO17-1");
             Assert.Equal((1, 1), (Rows(pager, 0), Rows(pager, 1)));
+            // A reused card of a match without logos and statistics keeps nothing of the card before.
+            var list = AppHost.Find<ListView>(pager.GetChildAt(0), Id.feedList);
+            var played = Device.Run(() => ((FavoAdapter)list.Adapter)[0]);
+            var plain = new ScoreItem { Match = new BL.Match { ThuisClub = "FC Dorp JO17-1", UitClub = "My Club JO17-1", Tijd = "1100" } };
+            var card = AppHost.Recycle(new FavoAdapter(main, new List<ScoreItem> { played, plain }), list, 0, 1);
+            Assert.Equal(new string[] { null, null }, AppHost.Images(card, Id.tv_team_logo));
+            Assert.Equal(new[] { "-", "-" }, Device.Run(() => AppHost.Walk(card).Where(v => v.Id == Id.tv_team_place).Select(v => ((TextView)v).Text)));
 
             Click(root, Id.addMenuButton);
             Tap(teams, i => ((TeamsAdapter)teams.Adapter)[i].TeamId == "T101");
@@ -96,6 +108,21 @@ namespace SybeDex.Tests
             Assert.Contains("VV Voorbeeld 1\n0-3\nRood-Wit '58 1", Page(pager, 1, "My Club 1\n2-1\nRood-Wit '58 1"));
             Page(pager, 2, "1\nMy Club 1\n2\n1\n1\n0\n4\n3-2\n2\nRood-Wit '58 1");
             Page(pager, 3, "My Club 1\n14:00\nVV Voorbeeld 1");
+            // Fast scroll has a label for each section of the results and the programme.
+            foreach (var i in new[] { 1, 3 })
+            {
+                var sections = Device.Run(() => (ISectionIndexer)AppHost.Find<ListView>(pager.GetChildAt(i), Id.feedList).Adapter);
+                Assert.Equal(sections.GetSectionForPosition(int.MaxValue) + 1, sections.GetSections()?.Length);
+            }
+            // A reused row of a club without a logo keeps no logo of the row before.
+            var summary = AppHost.Find<ListView>(pager.GetChildAt(0), Id.feedList);
+            var first = Device.Run(() => ((TeamSummaryAdapter)summary.Adapter)[0]);
+            var plain = new MatchItem { MatchBase = new BL.Match { ThuisClub = "FC Dorp 1", UitClub = "My Club 1", Tijd = "1400" }, Stats = first.Stats };
+            Assert.Equal(new string[] { null }, AppHost.Images(AppHost.Recycle(new TeamSummaryAdapter(main, new List<MatchItem> { first, plain }), summary, 0, 1), Id.Icon));
+            var standing = AppHost.Find<ListView>(pager.GetChildAt(2), Id.feedList);
+            var top = Device.Run(() => ((TeamPositionAdapter)standing.Adapter)[0]);
+            var noLogo = new Ranking { Naam = "FC Dorp 1", Periode = top.Periode };
+            Assert.Equal(new string[] { null }, AppHost.Images(AppHost.Recycle(new TeamPositionAdapter(main, new List<Ranking> { top, noLogo }), standing, 0, 1), Id.Icon));
 
             Device.Run(() => AppHost.Find<Spinner>(root, Id.competitieSpinner).SetSelection(1));
             Page(pager, 1, "Zwart-Wit 1\n1-4\nMy Club 1");
@@ -118,6 +145,12 @@ namespace SybeDex.Tests
             Page(pager, 2, "FC Dorp JO17-1\n11:00\nMy Club JO17-1");
             Assert.StartsWith("SV De Polder VR1\nAFG\nMy Club VR1\nZwart-Wit 1\n1-4", Page(pager, 3, "2-1"));
             Assert.Equal(new[] { 8, 1, 2, 6 }, Enumerable.Range(0, 4).Select(i => Rows(pager, i)));
+            // A reused card of a match without logos keeps no logo of the card before.
+            var overview = AppHost.Find<ListView>(pager.GetChildAt(0), Id.feedList);
+            var played = Device.Run(() => ((ClubAdapter)overview.Adapter)[0]);
+            var plain = new BL.Match { ThuisClub = "FC Dorp 1", UitClub = "My Club 1", Tijd = "1400" };
+            var card = AppHost.Recycle(new ClubAdapter(main, new List<BL.Match> { played, plain }), overview, 0, 1);
+            Assert.Equal(new string[] { null, null }, AppHost.Images(card, Id.icon));
 
             var results = Device.Run(() => AppHost.Find<ListView>(pager.GetChildAt(3), Id.feedList));
             Device.Run(() => results.PerformItemClick(results.GetChildAt(1), 1, 1));

@@ -72,8 +72,8 @@ namespace SybeDex.Droid.Adapters
             myViewHolder.IconBackground.Background.SetColorFilter(AppUtils.GetColor(Resource.Color.IconLight), PorterDuff.Mode.SrcAtop);
             myViewHolder.Inner.Background.SetColorFilter(AppUtils.GetColor(Resource.Color.IconDark), PorterDuff.Mode.SrcAtop);
 
-            // With no logo the ImageView is left untouched, so a recycled row can still show the
-            // previous club's logo.
+            // With no logo the pending load is cancelled and the ImageView cleared, so a recycled
+            // row does not show the previous club's logo.
             if(!string.IsNullOrEmpty(items[position].Logo))
             {
                 Picasso.With(context)
@@ -81,6 +81,11 @@ namespace SybeDex.Droid.Adapters
                        .Fit()
                        .CenterInside()
                        .Into(myViewHolder.Icon);
+            }
+            else
+            {
+                Picasso.With(context).CancelRequest(myViewHolder.Icon);
+                myViewHolder.Icon.SetImageDrawable(null);
             }
 
 			// Odd rows transparent, even rows a faint dark overlay (alpha 0x05), giving

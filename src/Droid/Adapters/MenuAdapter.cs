@@ -79,6 +79,9 @@ namespace SybeDex.Droid.Adapters
 	            Picasso.With(context).Load(items[position].IcoonUrl).Fit().CenterInside().Into(holder.Icon);
 	        } else if (items[position].Id == AppConstants.SETTINGSID) {
 	            Picasso.With(context).Load(Resource.Drawable.ic_menu_settings).Fit().CenterInside().Into(holder.Icon);
+	        } else {
+	            Picasso.With(context).CancelRequest(holder.Icon);
+	            holder.Icon.SetImageDrawable(null);
 	        }
 
 	        // Alpha is reset on every bind so a recycled view does not keep full opacity from a

@@ -16,6 +16,9 @@ namespace Square.Picasso
         public RequestCreator Load(string path) { return new RequestCreator(path); }
 
         public RequestCreator Load(int resourceId) { return new RequestCreator("res:" + resourceId); }
+
+        /// <summary>Cancels the view's request; the stand-in clears what it recorded in ImageSource.</summary>
+        public void CancelRequest(ImageView view) { view.ImageSource = null; }
     }
 
     public class RequestCreator : Java.Lang.Object

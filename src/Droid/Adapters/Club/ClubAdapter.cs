@@ -112,7 +112,8 @@ namespace SybeDex.Droid.Adapters.Club
 
 			myViewHolder.State.SetTypeface(App.Medium, TypefaceStyle.Normal);
 
-			// Without a logo the ImageView is not cleared, so a recycled row may show an old logo.
+			// Without a logo the pending load is cancelled and the ImageView cleared, so a recycled
+			// row shows no old logo.
 			if(!string.IsNullOrEmpty(item.ThuisLogo))
 			{
 				Picasso.With(context)
@@ -120,6 +121,11 @@ namespace SybeDex.Droid.Adapters.Club
 					.Fit()
 					.CenterInside()
 					.Into(myViewHolder.HomeLogo);
+			}
+			else
+			{
+				Picasso.With(context).CancelRequest(myViewHolder.HomeLogo);
+				myViewHolder.HomeLogo.SetImageDrawable(null);
 			}
 
 			if(!string.IsNullOrEmpty(item.UitLogo))
@@ -129,6 +135,11 @@ namespace SybeDex.Droid.Adapters.Club
 					.Fit()
 					.CenterInside()
 					.Into(myViewHolder.AwayLogo);
+			}
+			else
+			{
+				Picasso.With(context).CancelRequest(myViewHolder.AwayLogo);
+				myViewHolder.AwayLogo.SetImageDrawable(null);
 			}
 
             myViewHolder.State.Text = item.StateText;

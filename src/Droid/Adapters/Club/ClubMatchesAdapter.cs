@@ -163,6 +163,7 @@ namespace SybeDex.Droid.Adapters.Club
             // Must be called after the item list changes, else section lookups point at stale
             // positions.
             sectionIndices = GetSectionIndices();
+            GetStartingDates();
             NotifyDataSetChanged();
         }
 
@@ -185,6 +186,7 @@ namespace SybeDex.Droid.Adapters.Club
             // now create the initial indices.  If this data source is dynamic, this step will need to be 
             // done every time the source array changes
             sectionIndices = GetSectionIndices();
+            GetStartingDates();
         }
 
         public override Match this[int index]

@@ -158,8 +158,10 @@ namespace SybeDex.Droid.Adapters.Favorites
                 game.SetTypeface(App.Medium, TypefaceStyle.Normal);
             }
 
-            // The rating is made visible again because setStats hides it for a team ranked 0, and
-            // that row may be reused for a ranked team.
+            // The rating is reset and made visible again because setStats hides it for a team
+            // ranked 0, and that row may be reused for a ranked team or one without stats.
+            holder.HomeRating.Text = "-";
+            holder.AwayRating.Text = "-";
             holder.HomeRating.Visibility = ViewStates.Visible;
             holder.AwayRating.Visibility = ViewStates.Visible;
 
@@ -167,10 +169,20 @@ namespace SybeDex.Droid.Adapters.Favorites
             {
                 Picasso.With(context).Load(item.Match.ThuisLogo).Fit().CenterInside().Into(holder.HomeLogo);
             }
+            else
+            {
+                Picasso.With(context).CancelRequest(holder.HomeLogo);
+                holder.HomeLogo.SetImageDrawable(null);
+            }
 
             if (!string.IsNullOrEmpty(item.Match.UitLogo))
             {
                 Picasso.With(context).Load(item.Match.UitLogo).Fit().CenterInside().Into(holder.AwayLogo);
+            }
+            else
+            {
+                Picasso.With(context).CancelRequest(holder.AwayLogo);
+                holder.AwayLogo.SetImageDrawable(null);
             }
 
             holder.State.Text = item.Match.StateText;

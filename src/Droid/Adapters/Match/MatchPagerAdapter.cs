@@ -26,7 +26,7 @@ namespace SybeDex.Droid.Adapters.Match
         /// </summary>
         public MatchPagerAdapter(Activity context, List<MatchTabItem> items, Bundle bundle = null)
         {
-            views = new List<View>();
+            views = new List<View>(new View[items.Count]);
             this.items = items;
             this.context = context;
             this.bundle = bundle;
@@ -37,6 +37,7 @@ namespace SybeDex.Droid.Adapters.Match
         public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object objectValue)
         {
             container.RemoveView((View)objectValue);
+            views[position] = null;
         }
 
         public override int GetItemPosition(Java.Lang.Object objectValue)
@@ -71,9 +72,8 @@ namespace SybeDex.Droid.Adapters.Match
                     break;
             }
 
-            // Views are stored in creation order. The lifecycle methods look them up by pager
-            // position, which assumes pages were created in position order.
-            views.Add(view);
+            // Views are stored at their pager position, where the lifecycle methods look them up.
+            views[position] = view;
 
             container.AddView(view);
 

@@ -179,6 +179,7 @@ namespace SybeDex.Droid.Adapters.Team
         public void Restore()
         {
             sectionIndices = GetSectionIndices();
+            GetStartingDates();
             NotifyDataSetChanged();
         }
 
@@ -199,6 +200,7 @@ namespace SybeDex.Droid.Adapters.Team
             inflater =
                 (LayoutInflater)LayoutInflater.FromContext(context);
             sectionIndices = GetSectionIndices();
+            GetStartingDates();
         }
 
         public override MatchBase this[int index] => items[index];

@@ -233,6 +233,11 @@ namespace SybeDex.Droid.Adapters.Team
                 .CenterInside()
                 .Into(holder.Icon);
             }
+            else
+            {
+                Picasso.With(context).CancelRequest(holder.Icon);
+                holder.Icon.SetImageDrawable(null);
+            }
 
             // Same striping as the match list: even rows get a faint black tint.
             if (position % 2 == 1)

@@ -345,6 +345,11 @@ namespace SybeDex.Droid.Adapters.Team
                 .CenterInside()
                 .Into(holder.Icon);
             }
+            else
+            {
+                Picasso.With(context).CancelRequest(holder.Icon);
+                holder.Icon.SetImageDrawable(null);
+            }
 
             // Rows are striped: odd rows are transparent and even rows get a faint black tint
             // (alpha 0x05 of 0xFF).
