@@ -53,6 +53,7 @@ namespace SybeDex.Tests
 
             Open(main, ScreenType.HTMLPAGINA);
             Assert.Contains("Sportpark", Device.Run(() => ((WebView)Root(main).FindViewById(Resource.Id.webview)).Html));
+            Assert.Equal(ViewStates.Gone, Device.Run(() => Root(main).FindViewById(Resource.Id.home_loader).Visibility));
 
             Open(main, ScreenType.MEDIA);
             Assert.True(FeedList(main).Adapter.Count > 0);

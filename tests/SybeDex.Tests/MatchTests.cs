@@ -117,6 +117,24 @@ namespace SybeDex.Tests
         }
 
         [Fact]
+        public void CancelInTheMediaOptionsPicksNothing_FileFromDownloadsReachesTheUploadDialog()
+        {
+            var main = AppHost.StartMain();
+            var root = Open(main, "M1004", "T100", "C1");
+            Device.Run(() => AppHost.Find<Button>(root, Id.mediaAddButton).PerformClick());
+            AppHost.WaitDialog().Click(-2);
+            Device.WaitIdle();
+            Assert.Empty(Device.StartedIntents);
+
+            var path = Path.Combine(AppHost.Home, "download.png");
+            File.WriteAllBytes(path, new byte[] { 1 });
+            AddMedia(root);
+            Device.DeliverResult(Result.Ok, new Intent().SetData(Android.Net.Uri.Parse("content://com.android.providers.downloads.documents/document/raw%3A" + Uri.EscapeDataString(path))));
+            Assert.Equal("Uploaden", AppHost.WaitDialog(5000).PositiveText);
+            Assert.Empty(Device.Errors);
+        }
+
+        [Fact]
         public void DeniedLibraryPermissionShowsTheAppsMessageAndUploadsNothing()
         {
             var main = AppHost.StartMain();

@@ -87,6 +87,15 @@ namespace SybeDex.Tests
         }
 
         [Fact]
+        public void SponsorBannerThatFailsToDownloadDoesNotStopTheStart()
+        {
+            // A new device downloads the sponsor banners; here every download from the service's host fails.
+            AppHost.Init();
+            var screens = AppHost.RunNewDevice("--host google.com=127.0.0.1:" + new System.Uri(AppHost.Url).Port + " --host 127.0.0.1=127.0.0.1:1", "wait 5000");
+            Assert.Contains("> wait 5000\n== ConditionsActivity", screens);
+        }
+
+        [Fact]
         public void FirstRunShowsTermsOnceAndAcceptingSavesIt()
         {
             AppHost.Start(AppHost.ClubPackage, termsAccepted: false);

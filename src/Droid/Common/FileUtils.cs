@@ -89,9 +89,14 @@ namespace SybeDex.Droid.Common
                 else if (IsDownloadsDocument(uri))
                 {
                     string id = DocumentsContract.GetDocumentId(uri);
-                    // Assumes the downloads document id is numeric; any other id makes long.Parse
-                    // throw.
-                    Uri contentUri = ContentUris.WithAppendedId(Android.Net.Uri.Parse("content://downloads/public_downloads"), long.Parse(id));
+                    // Newer platform versions hand out "raw:<path>" ids, which hold the path itself;
+                    // any other id that is not a number has no row to look up.
+                    if (id.StartsWith("raw:"))
+                        return id.Substring("raw:".Length);
+                    long downloadId;
+                    if (!long.TryParse(id, out downloadId))
+                        return null;
+                    Uri contentUri = ContentUris.WithAppendedId(Android.Net.Uri.Parse("content://downloads/public_downloads"), downloadId);
                     return GetDataColumn(context, contentUri, null, null);
                 }
                 else if (IsMediaDocument(uri))
@@ -112,8 +117,10 @@ namespace SybeDex.Droid.Common
                         contentUri = MediaStore.Audio.Media.ExternalContentUri;
                     }
 
-                    // For types other than image, video or audio, contentUri stays null when the
-                    // query runs.
+                    // Types other than image, video or audio have no content uri to query.
+                    if (contentUri == null)
+                        return null;
+
                     string selection = "_id=?";
                     string[] selectionArgs = new string[] { split[1] };
                     return GetDataColumn(context, contentUri, selection, selectionArgs);
@@ -163,20 +170,28 @@ namespace SybeDex.Droid.Common
         }
 
         /// <summary>
-        /// Any non-zero flags value counts as virtual, not only the virtual-document flag.
+        /// True when the document's flags hold the virtual-document flag; the cursor is always
+        /// closed, even when reading it throws.
         /// </summary>
         public static bool IsVirtualDocument(Context context, Uri uri)
         {
             if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat && DocumentsContract.IsDocumentUri(context, uri))
             {
-                ICursor cursor = context.ContentResolver.Query(uri, new[] { DocumentsContract.Document.ColumnFlags }, null, null, null);
+                ICursor cursor = null;
                 int flags = 0;
-                if (cursor.MoveToFirst())
-                    flags = cursor.GetInt(0);
+                try
+                {
+                    cursor = context.ContentResolver.Query(uri, new[] { DocumentsContract.Document.ColumnFlags }, null, null, null);
+                    if (cursor != null && cursor.MoveToFirst())
+                        flags = cursor.GetInt(0);
+                }
+                finally
+                {
+                    if (cursor != null)
+                        cursor.Close();
+                }
 
-                cursor.Close();
-
-                return flags != 0;
+                return (flags & DocumentsContract.Document.FlagVirtualDocument) != 0;
             }
             return false;
         }

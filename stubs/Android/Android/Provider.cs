@@ -22,6 +22,7 @@ namespace Android.Provider
         public static class Document
         {
             public const string ColumnFlags = "flags";
+            public const int FlagVirtualDocument = 512;
         }
     }
 

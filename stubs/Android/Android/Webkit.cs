@@ -42,6 +42,8 @@ namespace Android.Webkit
     public class WebViewClient : Java.Lang.Object
     {
         public virtual bool ShouldOverrideUrlLoading(WebView view, string url) { return false; }
+
+        public virtual void OnPageFinished(WebView view, string url) { }
     }
 
     public class WebView : ViewGroup
@@ -60,7 +62,12 @@ namespace Android.Webkit
         /// <summary>The URL last passed to LoadUrl.</summary>
         public string Url { get; private set; }
 
-        public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) { Html = data; }
+        /// <summary>Keeps the HTML; the client's OnPageFinished follows on the UI thread.</summary>
+        public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
+        {
+            Html = data;
+            Android.Host.Device.Post(() => WebViewClient?.OnPageFinished(this, baseUrl ?? "about:blank"));
+        }
 
         public void LoadUrl(string url) { Url = url; }
 

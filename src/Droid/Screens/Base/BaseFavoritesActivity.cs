@@ -326,10 +326,10 @@ namespace SybeDex.Droid.Screens.Base {
                                 showRightMenu(false);
                             }
                         } else {
-                            // While open, dif is negative after the clamp, so it can never exceed
-                            // rightMenuWidth - maxX. A release here therefore always closes the
-                            // panel.
-                            if (dif > rightMenuWidth - maxX) {
+                            // While open, a drag of no more than maxX (80 px) back to the right
+                            // of the open offset leaves the panel open. A tap leaves dif at 0 from
+                            // the Down, so it closes the panel.
+                            if (dif < maxX - rightMenuWidth) {
                                 showRightMenu(true);
                             } else {
                                 showRightMenu(false);

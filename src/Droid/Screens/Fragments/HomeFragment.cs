@@ -185,8 +185,9 @@ namespace SybeDex.Droid.Screens.Fragments
 
         void OnFeedItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            // Taps are resolved against the list given to the current adapter.
-            var item = items[e.Position];
+            // Taps are resolved against the shown adapter's list; a refresh fills a new items list
+            // before its adapter is set.
+            var item = adapter[e.Position];
 
             var date = item.Date.ToString("dd MMM").ToUpper();
             var type = item.Type.ToString();
@@ -227,11 +228,12 @@ namespace SybeDex.Droid.Screens.Fragments
         #region SCORES 
 
         /// <summary>
-        /// Runs when ScoreBuilder finishes. Any failure, a null event or zero items hides both the
-        /// loader and the score strip.
+        /// Runs when ScoreBuilder finishes, unless the fragment has left its activity by then. Any
+        /// failure, a null event or zero items hides both the loader and the score strip.
         /// </summary>
         void ScoreBuilderCompleted(object sender, EventArgs e)
         {
+            if (Activity == null) return;
 
             if (e != null)
             {
@@ -337,6 +339,7 @@ namespace SybeDex.Droid.Screens.Fragments
                         else
                         {
                             Console.WriteLine("MATCH DATA NULL DATA");
+                            if (Activity == null) return;
                             Activity.RunOnUiThread(() =>
                             {
 
@@ -356,6 +359,7 @@ namespace SybeDex.Droid.Screens.Fragments
 					// visibility it already had.
 					result.OnError ((e) => {
 						Console.WriteLine ("### MATCH DATA ERROR ###");
+						if (Activity == null) return;
 						Activity.RunOnUiThread (() => {
 							// REMOVE LOADER
 							if (loader != null) {

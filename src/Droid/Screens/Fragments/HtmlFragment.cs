@@ -47,7 +47,7 @@ namespace SybeDex.Droid.Screens.Fragments
 
             var webview = view.FindViewById(Resource.Id.webview) as WebView;
 
-            webview.SetWebViewClient(new BrowserWebViewClient());
+            webview.SetWebViewClient(new BrowserWebViewClient { Loader = loader });
             webview.Settings.JavaScriptEnabled = true;
 
             // A transparent background lets the fragment layout show through behind the page

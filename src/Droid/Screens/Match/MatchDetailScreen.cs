@@ -175,8 +175,8 @@ namespace SybeDex.Droid.Screens.Match
             var builder = new AlertDialog.Builder(this);
             builder.SetTitle("Media toevoegen");
             builder.SetItems(options, OnOptionSelected);
-            // The cancel button uses the same handler. Its Which value is negative, so it falls
-            // into the default branch of OnOptionSelected.
+            // The cancel button uses the same handler. Its Which value is negative, so it matches
+            // no option and OnOptionSelected does nothing.
             builder.SetNegativeButton("Annuleren".ToUpper(), OnOptionSelected);
 
             builder.Create().Show();
@@ -198,7 +198,7 @@ namespace SybeDex.Droid.Screens.Match
                 case 2:
                     TakeVideo();
                     break;
-                default:
+                case 3:
                     SelectVideo();
                     break;
             }
@@ -367,11 +367,14 @@ namespace SybeDex.Droid.Screens.Match
             else if ((requestCode == AppConstants.SELECTPHOTO && resultCode == Result.Ok) || (requestCode == AppConstants.SELECTVIDEO && resultCode == Result.Ok))
             {
                 // For picking, the returned content URI is turned into a file path by
-                // FileUtils.GetPath, and that path replaces the file field.
+                // FileUtils.GetPath, and that path replaces the file field; a URI it cannot
+                // resolve uploads nothing.
                 if (data != null)
                 {
                     Console.WriteLine("### SELECT IMAGE/VIDEO  : " + data.Data.Path + "###");
                     var path = FileUtils.GetPath(this, data.Data);              
+                    if (path == null)
+                        return;
                     file = new Java.IO.File(path);                    
                     
                     if (requestCode == AppConstants.SELECTVIDEO)

@@ -348,8 +348,8 @@ namespace SybeDex.Droid.Screens.Splash
         /// <summary>
         /// Decodes the sponsor image off the UI thread. Cached bytes are used when present;
         /// otherwise the banner URL is downloaded and the bytes are stored on the sponsor and
-        /// saved, so later starts skip the download. A bitmap that fails to decode leaves the view
-        /// hidden.
+        /// saved, so later starts skip the download. A failed download or a bitmap that fails to
+        /// decode leaves the view hidden.
         /// </summary>
         public void LoadSponsor(Sponsor sponsor, ImageView img)
         {
@@ -363,9 +363,16 @@ namespace SybeDex.Droid.Screens.Splash
                 }
                 else
                 {
-                    var imageUrl = new Java.Net.URL(sponsor.Banner);
+                    try
+                    {
+                        var imageUrl = new Java.Net.URL(sponsor.Banner);
 
-                    bmp = BitmapFactory.DecodeStream(imageUrl.OpenConnection().InputStream);
+                        using (var stream = imageUrl.OpenConnection().InputStream)
+                        {
+                            bmp = BitmapFactory.DecodeStream(stream);
+                        }
+                    }
+                    catch (Exception) { }
                     if (bmp != null)
                     {
                         var ms = new MemoryStream();
