@@ -346,10 +346,10 @@ namespace SybeDex
         /// </summary>
         public static string LoadSetting(string key, string defaultValue)
         {
-            var t = Application.Context.GetSharedPreferences(AppConstants.PREFSKEY, FileCreationMode.Private);
-            string foo = t.GetString(key, defaultValue);
-            Log("load : " + key + " value : " + foo);
-            return foo;
+            var preferences = Application.Context.GetSharedPreferences(AppConstants.PREFSKEY, FileCreationMode.Private);
+            string value = preferences.GetString(key, defaultValue);
+            Log("load : " + key + " value : " + value);
+            return value;
         }
 
         public static string ConvertVideoToBase64String(Java.IO.File file)

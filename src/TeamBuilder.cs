@@ -153,7 +153,7 @@ namespace SybeDex
                     }
                 });
 
-                result.OnError((a) =>
+                result.OnError((err) =>
                 {
                     completedArgs.Message = "no result";
                     completedArgs.Success = false;

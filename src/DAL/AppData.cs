@@ -124,19 +124,19 @@ namespace SybeDex.DAL
                 {
                     // Competitions are attached only to teams whose Competities is still null. A
                     // team that already carries a list from the API keeps that list unchanged.
-                    var comp = ApiGetCompetities();
-                    if (comp != null)
+                    var competities = ApiGetCompetities();
+                    if (competities != null)
                     {
                         foreach (Team team in Teams)
                         {
                             if (team.Competities == null)
                             {
                                 team.Competities = new List<Competitie>();
-                                foreach (var comps in comp)
+                                foreach (var competitie in competities)
                                 {
-                                    if (comps.TeamId == team.TeamId)
+                                    if (competitie.TeamId == team.TeamId)
                                     {
-                                        team.Competities.Add(comps);
+                                        team.Competities.Add(competitie);
                                     }
                                 }
                             }
@@ -421,34 +421,34 @@ namespace SybeDex.DAL
         /// </summary>
         private static Dictionary<DateTime,MatchResult> GetTeamMatchResults(string teamid, List<MatchBase> results)
         {
-            Dictionary<DateTime, MatchResult> list = new Dictionary<DateTime, MatchResult>();
+            Dictionary<DateTime, MatchResult> matchResults = new Dictionary<DateTime, MatchResult>();
             foreach (MatchBase match in results)
             {
-                if (!list.ContainsKey(match.Date))
+                if (!matchResults.ContainsKey(match.Date))
                 {
                     if (match.ThuisTeamId == teamid)
                     {
                         // Scores are compared after ToInt. PuntenTeam1 is the home team's score
                         // and PuntenTeam2 the away team's.
                         if (match.PuntenTeam1.ToInt() > match.PuntenTeam2.ToInt())
-                            list.Add(match.Date, MatchResult.Winst);
+                            matchResults.Add(match.Date, MatchResult.Winst);
                         else if (match.PuntenTeam1.ToInt() == match.PuntenTeam2.ToInt())
-                            list.Add(match.Date, MatchResult.Gelijk);
+                            matchResults.Add(match.Date, MatchResult.Gelijk);
                         else
-                            list.Add(match.Date, MatchResult.Verloren);
+                            matchResults.Add(match.Date, MatchResult.Verloren);
                     }
                     else if (match.UitTeamId == teamid)
                     {
                         if (match.PuntenTeam2.ToInt() > match.PuntenTeam1.ToInt())
-                            list.Add(match.Date, MatchResult.Winst);
+                            matchResults.Add(match.Date, MatchResult.Winst);
                         else if (match.PuntenTeam2.ToInt() == match.PuntenTeam1.ToInt())
-                            list.Add(match.Date, MatchResult.Gelijk);
+                            matchResults.Add(match.Date, MatchResult.Gelijk);
                         else
-                            list.Add(match.Date, MatchResult.Verloren);
+                            matchResults.Add(match.Date, MatchResult.Verloren);
                     }
                 }
             }
-            return list;
+            return matchResults;
         }
 
         /// <summary>

@@ -95,9 +95,9 @@ namespace SybeDex.DAL
         {
             int id = DataManager.GetFavoriteID(teamid);
             // Returns -1 when the team was not a favourite; the cache is cleared either way.
-            int i = id >= 0 ? Database.DeleteItem<Favorite>(id) : -1;
+            int result = id >= 0 ? Database.DeleteItem<Favorite>(id) : -1;
             ClearCacheData<Favorite>();
-            return i;
+            return result;
         }
 
         public static bool IsFavorite(string teamid1, string teamid2 = "")
@@ -213,10 +213,10 @@ namespace SybeDex.DAL
         {
             Database.ClearTable<Favorite>();
             ClearCacheData<Favorite>();
-            var uitem = (from item in Database.GetItems<UpdateDevice>() where item.Table == "club" select item).FirstOrDefault();
-            if (uitem != null)
+            var updateDevice = (from item in Database.GetItems<UpdateDevice>() where item.Table == "club" select item).FirstOrDefault();
+            if (updateDevice != null)
             {
-                Database.DeleteItem<UpdateDevice>(uitem.InternalId);
+                Database.DeleteItem<UpdateDevice>(updateDevice.InternalId);
             }
         }
 

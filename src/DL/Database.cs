@@ -257,8 +257,8 @@ namespace SybeDex.DL
         public bool TableExists<T>()
         {
             var mapping = GetMapping(typeof(T));
-            var summary = CreateCommand("SELECT COUNT(*) AS QtRecords FROM sqlite_master WHERE type = 'table' AND name = ?", mapping.TableName).ExecuteScalar<int>();
-            return summary > 0;
+            var count = CreateCommand("SELECT COUNT(*) AS QtRecords FROM sqlite_master WHERE type = 'table' AND name = ?", mapping.TableName).ExecuteScalar<int>();
+            return count > 0;
         }
         public static void Vacuum()
         {
