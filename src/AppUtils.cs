@@ -266,8 +266,7 @@ namespace SybeDex
             string brand = Build.Brand;
             string display = Build.Display;
 
-            string line = "codename : "+codeName+" release : "+release+" device : "+device+" model : "+model+" product : "+product+" brand : "+brand+" display : "+display;
-            return line;
+            return "codename : "+codeName+" release : "+release+" device : "+device+" model : "+model+" product : "+product+" brand : "+brand+" display : "+display;
         }
 
         /// <summary>
@@ -475,9 +474,7 @@ namespace SybeDex
             // Now we will load the image and have BitmapFactory resize it for us.
             options.InSampleSize = inSampleSize;
             options.InJustDecodeBounds = false;
-            Bitmap resizedBitmap = BitmapFactory.DecodeFile(fileName, options);
-
-            return resizedBitmap;
+            return BitmapFactory.DecodeFile(fileName, options);
         }
     }
 }

@@ -34,7 +34,6 @@ namespace SybeDex
 
         private void LoadStats(MatchBase info)
         {
-            DAL.Data.MatchStatistics.TeamStatistic stats = null;
             var result = AppData.GetTeamStatistics(info);
             if (result != null)
             {
@@ -47,8 +46,7 @@ namespace SybeDex
                     {
                         // Keeps the opponent's side: the away team when the home team belongs to
                         // the club, otherwise the home team.
-                        stats = info.ThuisTeamIsOfClub ? statsData.UitTeam : statsData.ThuisTeam;
-                        SetStats(info, stats);
+                        SetStats(info, info.ThuisTeamIsOfClub ? statsData.UitTeam : statsData.ThuisTeam);
                     }
                     else
                     {

@@ -53,8 +53,7 @@ namespace SybeDex.BL
                         s = s.Replace("[#CONTENT#]", Tekst);
                     if (!string.IsNullOrEmpty(AfbeeldingUrl))
                     {
-                        var imgs = "";
-                        imgs = "<img src='" + HttpUtility.HtmlEncode(AfbeeldingUrl) + "' width='100%' />";
+                        var imgs = "<img src='" + HttpUtility.HtmlEncode(AfbeeldingUrl) + "' width='100%' />";
 
                         s = s.Replace("[#IMAGE#]", imgs);
                     }

@@ -541,8 +541,7 @@ namespace SybeDex.DAL
             {
                 // Favorites come first, then by state, then newest first. The top HomeMatchCount
                 // are kept.
-                var matches = (ApiGetMatchesRecent(refresh).OrderByDescending(item => item.IsFavorite).ThenBy(item => item.State).ThenByDescending(item => item.Date)).Take(HomeMatchCount).ToList();
-                return matches;
+                return (ApiGetMatchesRecent(refresh).OrderByDescending(item => item.IsFavorite).ThenBy(item => item.State).ThenByDescending(item => item.Date)).Take(HomeMatchCount).ToList();
             });
         }
 

@@ -167,10 +167,7 @@ namespace SybeDex.DAL
 
         public IAppResult<T> OnError(Action<AggregateException> action)
         {
-            BackgroundTask.ContinueWith((t) => {
-                var ex = t.Exception;
-                action.ExecuteAndReportErrors(ex);
-            }, TaskContinuationOptions.OnlyOnFaulted | TaskContinuationOptions.ExecuteSynchronously);
+            BackgroundTask.ContinueWith((t) => action.ExecuteAndReportErrors(t.Exception), TaskContinuationOptions.OnlyOnFaulted | TaskContinuationOptions.ExecuteSynchronously);
             return this;
         }
 

@@ -231,10 +231,7 @@ namespace SybeDex.DAL
         /// </summary>
         public static List<string> GetAllMediaForCache()
         {
-
-            var files = new List<string>();
-
-            return files;
+            return new List<string>();
         }
 
         private static void AddFiles(ref List<string> files, List<string> items)
