@@ -7,7 +7,6 @@ namespace SybeDex.Common.Net
     {
         public ApiWebClient(int timeout = 30000)
         {
-            // Set to 0 first, then to the requested value; the comment above records the reason.
             Timeout = 0; // First set it dirty, otherwise default property behavior it not set correctly... weird...
             Timeout = timeout;
         }
