@@ -167,8 +167,8 @@ namespace SybeDex.RestClient
                         if (body is Stream) {
                             var bytesToPost = body as Stream;
                             var transform = new System.Security.Cryptography.ToBase64Transform();
-                            int blockNumber = 0;
-                            int totalInputBlocks = transform.InputBlockSize;
+                            int inputOffset = 0;
+                            int inputBlockSize = transform.InputBlockSize;
                             var outputBytes = new byte[transform.OutputBlockSize];
                             var memoryStream = new MemoryStream();
                             bytesToPost.CopyTo(memoryStream);
@@ -176,12 +176,12 @@ namespace SybeDex.RestClient
                             // Converts full input blocks one at a time, then TransformFinalBlock
                             // pads the rest. For example, a 7-byte buffer with 3-byte blocks gives
                             // two full blocks and a 1-byte tail, for 12 output characters.
-                            while(buffer.Length - blockNumber > totalInputBlocks) {
-                                transform.TransformBlock(buffer, blockNumber, transform.InputBlockSize, outputBytes, 0);
-                                blockNumber += transform.InputBlockSize;
+                            while(buffer.Length - inputOffset > inputBlockSize) {
+                                transform.TransformBlock(buffer, inputOffset, transform.InputBlockSize, outputBytes, 0);
+                                inputOffset += transform.InputBlockSize;
                                 requestStream.Write(outputBytes, 0, transform.OutputBlockSize);
                             }
-                            outputBytes = transform.TransformFinalBlock(buffer, blockNumber, buffer.Length - blockNumber);
+                            outputBytes = transform.TransformFinalBlock(buffer, inputOffset, buffer.Length - inputOffset);
                             requestStream.Write(outputBytes, 0, outputBytes.Length);
                         }
                         break;
