@@ -266,8 +266,7 @@ namespace SybeDex
             string brand = Build.Brand;
             string display = Build.Display;
 
-            string line = "codename : "+codeName+" release : "+release+" device : "+device+" model : "+model+" product : "+product+" brand : "+brand+" display : "+display;
-            return line;
+            return "codename : "+codeName+" release : "+release+" device : "+device+" model : "+model+" product : "+product+" brand : "+brand+" display : "+display;
         }
 
         /// <summary>
@@ -346,10 +345,10 @@ namespace SybeDex
         /// </summary>
         public static string LoadSetting(string key, string defaultValue)
         {
-            var t = Application.Context.GetSharedPreferences(AppConstants.PREFSKEY, FileCreationMode.Private);
-            string foo = t.GetString(key, defaultValue);
-            Log("load : " + key + " value : " + foo);
-            return foo;
+            var preferences = Application.Context.GetSharedPreferences(AppConstants.PREFSKEY, FileCreationMode.Private);
+            string value = preferences.GetString(key, defaultValue);
+            Log("load : " + key + " value : " + value);
+            return value;
         }
 
         public static string ConvertVideoToBase64String(Java.IO.File file)
@@ -475,9 +474,7 @@ namespace SybeDex
             // Now we will load the image and have BitmapFactory resize it for us.
             options.InSampleSize = inSampleSize;
             options.InJustDecodeBounds = false;
-            Bitmap resizedBitmap = BitmapFactory.DecodeFile(fileName, options);
-
-            return resizedBitmap;
+            return BitmapFactory.DecodeFile(fileName, options);
         }
     }
 }
