@@ -146,7 +146,7 @@ namespace SybeDex.Droid.Adapters
 
         public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
         {
-            var generator = (LayoutInflater)container.Context.GetSystemService(Context.LayoutInflaterService);
+            var inflater = (LayoutInflater)container.Context.GetSystemService(Context.LayoutInflaterService);
 
             // Fresh lists per page so SetStats below only writes into this page's four result
             // boxes per team.
@@ -155,7 +155,7 @@ namespace SybeDex.Droid.Adapters
 
             ScoreItem item = items[position];
 
-            var layout = generator.Inflate(Resource.Layout.ScoreItem, container, false);
+            var layout = inflater.Inflate(Resource.Layout.ScoreItem, container, false);
 
             var matchStateTextView = layout.FindViewById<TextView>(Resource.Id.matchStateText);
             matchStateTextView.SetTypeface(App.Medium, TypefaceStyle.Normal);
@@ -182,8 +182,8 @@ namespace SybeDex.Droid.Adapters
             var tvTeamTextNameTop = topWrapper.FindViewById<TextView>(Resource.Id.title);
             tvTeamTextNameTop.SetTypeface(App.Medium, TypefaceStyle.Normal);
 
-            var tvTeamNameTop = bottomWrapper.FindViewById<TextView>(Resource.Id.title);
-            tvTeamNameTop.SetTypeface(App.Medium, TypefaceStyle.Normal);
+            var tvTeamTextNameBottom = bottomWrapper.FindViewById<TextView>(Resource.Id.title);
+            tvTeamTextNameBottom.SetTypeface(App.Medium, TypefaceStyle.Normal);
 
             var teamStatTopRatingTextView = topWrapper.FindViewById<TextView>(Resource.Id.rankText);
             teamStatTopRatingTextView.SetTypeface(App.Medium, TypefaceStyle.Normal);
@@ -282,18 +282,18 @@ namespace SybeDex.Droid.Adapters
 
             if (item.Match != null)
             {
-                tvTeamNameTop.Text = item.Match.UitClub.ToUpper();
-                tvTeamNameTop.Selected = true;
+                tvTeamTextNameBottom.Text = item.Match.UitClub.ToUpper();
+                tvTeamTextNameBottom.Selected = true;
 
-                tvTeamNameTop.Ellipsize = TextUtils.TruncateAt.Marquee;
-                tvTeamNameTop.SetMarqueeRepeatLimit(-1);
-                tvTeamNameTop.SetSingleLine();
-                tvTeamNameTop.SetFadingEdgeLength(10);
-                tvTeamNameTop.HorizontalFadingEdgeEnabled = true;
+                tvTeamTextNameBottom.Ellipsize = TextUtils.TruncateAt.Marquee;
+                tvTeamTextNameBottom.SetMarqueeRepeatLimit(-1);
+                tvTeamTextNameBottom.SetSingleLine();
+                tvTeamTextNameBottom.SetFadingEdgeLength(10);
+                tvTeamTextNameBottom.HorizontalFadingEdgeEnabled = true;
             }
             else
             {
-                tvTeamNameTop.Text = "";
+                tvTeamTextNameBottom.Text = "";
             }
 
             if (item.Match != null)
