@@ -68,7 +68,7 @@ namespace SybeDex.Droid.Adapters
         {
             // The page object returned by InstantiateItem is the layout itself, so identity
             // comparison is enough.
-            return (object)view == objectValue;
+            return view == objectValue;
         }
 
 

@@ -45,7 +45,7 @@ namespace SybeDex.Droid.Adapters.Favorites
         public override ICharSequence GetPageTitleFormatted(int position)
         {
             // The modulo keeps the index inside the list. An empty list makes it divide by zero.
-            return new Java.Lang.String(items[position % this.items.Count].Title.ToString().ToUpper());
+            return new Java.Lang.String(items[position % this.items.Count].Title.ToUpper());
         }
         
         public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)

@@ -198,7 +198,7 @@ namespace SybeDex.Droid.Adapters.Team
             this.context = context;
             this.items = items;
             inflater =
-                (LayoutInflater)LayoutInflater.FromContext(context);
+                LayoutInflater.FromContext(context);
             sectionIndices = GetSectionIndices();
             GetStartingDates();
         }
