@@ -61,7 +61,7 @@ namespace SybeDex.Droid.Adapters
 				myViewHolder = new MyViewHolder();
 				itemView = LayoutInflater.From(context).Inflate (Resource.Layout.cell_teams, parent, false);
 				myViewHolder.Title = itemView.FindViewById <TextView> (Resource.Id.title);
-				myViewHolder.Day = itemView.FindViewById <TextView> (Resource.Id.day);;
+				myViewHolder.Day = itemView.FindViewById <TextView> (Resource.Id.day);
                 myViewHolder.Icon = itemView.FindViewById<ImageView>(Resource.Id.icon);
                 myViewHolder.IconHolder = itemView.FindViewById<LinearLayout>(Resource.Id.iconholder);
 
