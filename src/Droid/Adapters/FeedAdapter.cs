@@ -290,13 +290,13 @@ namespace SybeDex.Droid.Adapters
                         // The full media URL rides on the tag and is read back by showMediaDetail.
                         thumb.Tag = media.Url;
 
-                        ImageView im = thumb.FindViewById<ImageView>(Resource.Id.thumbImage);
+                        ImageView thumbImage = thumb.FindViewById<ImageView>(Resource.Id.thumbImage);
 
                         // No thumbnail URL leaves the image empty; the thumb still opens the
                         // detail screen on click.
                         if (!string.IsNullOrEmpty(media.UrlThumb))
                         {
-                            Picasso.With(context).Load(media.UrlThumb).Fit().CenterInside().Into(im);
+                            Picasso.With(context).Load(media.UrlThumb).Fit().CenterInside().Into(thumbImage);
                         }
                     }
 

@@ -132,14 +132,14 @@ namespace SybeDex.Droid.Adapters.Team
         /// </summary>
         private DateTime[] GetStartingDates()
         {
-            DateTime[] date = new DateTime[sectionIndices.Length];
+            DateTime[] dates = new DateTime[sectionIndices.Length];
             sectionDatesLang = new Java.Lang.Object[sectionIndices.Length];
             for (int i = 0; i < sectionIndices.Length; i++)
             {
-                date[i] = items[sectionIndices[i]].Date;
+                dates[i] = items[sectionIndices[i]].Date;
                 sectionDatesLang[i] = items[sectionIndices[i]].Date.ToLongTimeString();
             }
-            return date;
+            return dates;
         }
 
         /// <summary>

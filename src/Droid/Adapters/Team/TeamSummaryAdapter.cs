@@ -189,12 +189,12 @@ namespace SybeDex.Droid.Adapters.Team
 
             // Rows are recycled, so all four form badges are reset to hidden, dimmed and
             // unfiltered before this item's results are applied.
-            foreach (var s in holder.Games)
+            foreach (var game in holder.Games)
             {
-                s.Text = "-";
-                s.Background.ClearColorFilter();
-                s.Background.SetAlpha(110);
-                s.Visibility = ViewStates.Gone;
+                game.Text = "-";
+                game.Background.ClearColorFilter();
+                game.Background.SetAlpha(110);
+                game.Visibility = ViewStates.Gone;
             }
 
             // Both underlines start hidden; a played match with a split score then shows only the
