@@ -231,46 +231,46 @@ namespace SybeDex.Droid.Screens.Fragments
         {
             dropDownItems = new List<MediaFilterItem>();
 
-            foreach (NewsItemType newsItem in Enum.GetValues(typeof(NewsItemType)))
+            foreach (NewsItemType itemType in Enum.GetValues(typeof(NewsItemType)))
             {
-                var count = data.Where(item => item.Type == newsItem).ToList().Count;
+                var count = data.Where(item => item.Type == itemType).ToList().Count;
 
                 // Facebook is never offered as a filter; Unknown is handled below as the
                 // unfiltered entry without a count.
-                if (newsItem != NewsItemType.Facebook && newsItem != NewsItemType.Unknown)
+                if (itemType != NewsItemType.Facebook && itemType != NewsItemType.Unknown)
                 {
                     // Media mode lists only the photo and video types; the news feed lists every
                     // other type.
                     if (isMedia)
                     {
-                        if (newsItem == NewsItemType.MediaPhoto || newsItem == NewsItemType.MediaVideo)
+                        if (itemType == NewsItemType.MediaPhoto || itemType == NewsItemType.MediaVideo)
                         {
                             dropDownItems.Add(new MediaFilterItem()
                             {
-                                Title = Extensions.Translate(("nieuws_filter_" + newsItem).ToLower()) + " (" + count + ")",
-                                Id = (int)newsItem,
-                                Type = newsItem
+                                Title = Extensions.Translate(("nieuws_filter_" + itemType).ToLower()) + " (" + count + ")",
+                                Id = (int)itemType,
+                                Type = itemType
                             });
                         }
                     }
-                    else if (newsItem != NewsItemType.MediaPhoto && newsItem != NewsItemType.MediaVideo)
+                    else if (itemType != NewsItemType.MediaPhoto && itemType != NewsItemType.MediaVideo)
                     {
                         dropDownItems.Add(new MediaFilterItem()
                         {
-                            Title = Extensions.Translate(("nieuws_filter_" + newsItem).ToLower()) + " (" + count + ")",
-                            Id = (int)newsItem,
-                            Type = newsItem
+                            Title = Extensions.Translate(("nieuws_filter_" + itemType).ToLower()) + " (" + count + ")",
+                            Id = (int)itemType,
+                            Type = itemType
                         });
                     }
                 }
-                else if (newsItem == NewsItemType.Unknown)
+                else if (itemType == NewsItemType.Unknown)
                 {
                     Console.WriteLine("UNKNOWN?");
                     dropDownItems.Add(new MediaFilterItem()
                     {
-                        Title = Extensions.Translate(("nieuws_filter_" + newsItem).ToLower()),
-                        Id = (int)newsItem,
-                        Type = newsItem
+                        Title = Extensions.Translate(("nieuws_filter_" + itemType).ToLower()),
+                        Id = (int)itemType,
+                        Type = itemType
                     });
                 }
 
