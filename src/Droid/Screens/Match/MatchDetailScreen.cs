@@ -111,9 +111,9 @@ namespace SybeDex.Droid.Screens.Match
             var header = this.FindViewById<RelativeLayout>(Resource.Id.toolbarLayout);
             header.SetBackgroundColor(Color.ParseColor(App.Color));
 
-            var toolbar = this.FindViewById<ImageView>(Resource.Id.toolbarIcon);
+            var toolbarIcon = this.FindViewById<ImageView>(Resource.Id.toolbarIcon);
             if (AppData.Config != null && !string.IsNullOrEmpty(AppData.Config.Logo))
-                Picasso.With(this).Load(AppData.Config.Logo).Into(toolbar);
+                Picasso.With(this).Load(AppData.Config.Logo).Into(toolbarIcon);
 
             pager = this.FindViewById<ViewPager>(Resource.Id.pageViewPager);
             indicator = this.FindViewById<SybeDex.Droid.Library.PagerSlidingTabStrip>(Resource.Id.pageViewPagerIndicator);
@@ -238,11 +238,11 @@ namespace SybeDex.Droid.Screens.Match
         {
             if (HasCameraPermission())
             {
-                var takePictureIntent = new Intent(MediaStore.ActionVideoCapture);
+                var takeVideoIntent = new Intent(MediaStore.ActionVideoCapture);
 
                 // Goes on only when some app can handle the capture intent; otherwise the tap does
                 // nothing.
-                if (takePictureIntent.ResolveActivity(PackageManager) != null)
+                if (takeVideoIntent.ResolveActivity(PackageManager) != null)
                 {
                     // Cleared first, so a failed CreateMediaFile does not leave an older file
                     // behind for OnActivityResult to upload.
@@ -261,9 +261,9 @@ namespace SybeDex.Droid.Screens.Match
                         // The camera app gets a FileProvider content URI, not a raw file path. The
                         // authority "<package>.fileprovider" must match the provider declared for
                         // the app.
-                        var photoURI = FileProvider.GetUriForFile(this, this.PackageName + ".fileprovider", file);
-                        takePictureIntent.PutExtra(MediaStore.ExtraOutput, photoURI);
-                        StartActivityForResult(takePictureIntent, AppConstants.TAKEVIDEO);
+                        var videoURI = FileProvider.GetUriForFile(this, this.PackageName + ".fileprovider", file);
+                        takeVideoIntent.PutExtra(MediaStore.ExtraOutput, videoURI);
+                        StartActivityForResult(takeVideoIntent, AppConstants.TAKEVIDEO);
                     }
                 }
             }
@@ -332,10 +332,10 @@ namespace SybeDex.Droid.Screens.Match
             return mediaFile;
         }
 
-        private void AddToGallery(Java.IO.File mfile)
+        private void AddToGallery(Java.IO.File mediaFile)
         {
             var mediaScanIntent = new Intent(Intent.ActionMediaScannerScanFile);
-            var contentUri = Android.Net.Uri.FromFile(mfile);
+            var contentUri = Android.Net.Uri.FromFile(mediaFile);
             mediaScanIntent.SetData(contentUri);
             SendBroadcast(mediaScanIntent);
         }

@@ -53,9 +53,9 @@ namespace SybeDex.Droid.Screens.Match
             // Logo is missing.
             ParentActivity.RunOnUiThread(() =>
             {
-                var toolbar = noData.FindViewById<ImageView>(Resource.Id.placeHolderEmoji);
+                var placeHolderEmoji = noData.FindViewById<ImageView>(Resource.Id.placeHolderEmoji);
                 if (AppData.Config != null && !string.IsNullOrEmpty(AppData.Config.Logo))
-                    Picasso.With(ParentActivity).Load(AppData.Config.Logo).Into(toolbar);
+                    Picasso.With(ParentActivity).Load(AppData.Config.Logo).Into(placeHolderEmoji);
             });
             getInfo();
         }
