@@ -175,10 +175,10 @@ namespace SybeDex.Droid.Screens.Base
         }
 
         /// <summary>
-        /// The type argument must be one of the three request codes. Any other value means tapping
+        /// requestCode must be one of the three request codes. Any other value means tapping
         /// Ok requests nothing.
         /// </summary>
-        private void ShowAlert(string title, string message, int type)
+        private void ShowAlert(string title, string message, int requestCode)
         {
             var alert = new Android.App.AlertDialog.Builder(this);
             alert.SetTitle(title);
@@ -186,7 +186,7 @@ namespace SybeDex.Droid.Screens.Base
             alert.SetCancelable(false);
             alert.SetPositiveButton("Ok", (a, b) =>
             {
-                switch (type)
+                switch (requestCode)
                 {
                     case REQUEST_LIBRARY:
                         ActivityCompat.RequestPermissions(this, REQUESTLIBRARYPERMISSIONS, REQUEST_LIBRARY);
