@@ -95,8 +95,8 @@ namespace SybeDex.Droid.Screens.Splash
                 // code "my-club".
                 if (AppUtils.AppIdentifier() != "nl.example.clubapp2")
                 {
-                    var code = AppUtils.AppIdentifier().Split('.');
-                    App.ClubCode = code[code.Length - 1];
+                    var segments = AppUtils.AppIdentifier().Split('.');
+                    App.ClubCode = segments[segments.Length - 1];
                     // Underscores are turned into dashes because package segments can contain
                     // underscores but not dashes.
                     App.ClubCode = App.ClubCode.Replace('_','-');
@@ -338,9 +338,7 @@ namespace SybeDex.Droid.Screens.Splash
 
                 for (var i = 0; i < count; i++)
                 {
-                    var sponsor = randomSponsors[i];
-                    var img = banners[i];
-                    LoadSponsor(sponsor, img);
+                    LoadSponsor(randomSponsors[i], banners[i]);
                 }
             }
         }
@@ -379,9 +377,7 @@ namespace SybeDex.Droid.Screens.Splash
                         // PNG is lossless, so the quality value 0 does not affect the stored
                         // bytes.
                         bmp.Compress(Bitmap.CompressFormat.Png, 0, ms);
-                        var img_bytes = ms.ToArray();
-
-                        sponsor.Image = img_bytes;
+                        sponsor.Image = ms.ToArray();
                         Database.SaveItem(sponsor);
                     }
                 }
