@@ -203,7 +203,7 @@ namespace SybeDex.Droid.Screens.Base {
             Console.WriteLine("Sender : "+sender);
             // The adapter comes from the sender rather than a field, which lets this handler stay
             // static.
-            var adapter = (((sender as ListView).Adapter as TeamsAdapter));
+            var adapter = (sender as ListView).Adapter as TeamsAdapter;
             DataManager.FavoriteToggle(adapter[e.Position].TeamId);
             adapter.NotifyDataSetChanged();
         }
