@@ -157,8 +157,8 @@ namespace SybeDex.Droid.Common
                 cursor = context.ContentResolver.Query(uri, projection, selection, selectionArgs, null);
                 if (cursor != null && cursor.MoveToFirst())
                 {
-                    int column_index = cursor.GetColumnIndexOrThrow(column);
-                    return cursor.GetString(column_index);
+                    int columnIndex = cursor.GetColumnIndexOrThrow(column);
+                    return cursor.GetString(columnIndex);
                 }
             }
             finally
